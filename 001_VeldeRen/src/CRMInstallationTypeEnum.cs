@@ -1,0 +1,9 @@
+namespace VeldeRen
+{
+  public enum CRMInstallationTypeEnum
+{
+    OnPremises,
+    Custom,
+}
+
+}

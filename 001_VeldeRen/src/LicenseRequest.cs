@@ -1,0 +1,10 @@
+namespace VeldeRen
+{
+  public enum LicenseRequest
+  {
+    Trial,
+    License,
+    Support,
+  }
+
+}

@@ -1,0 +1,8 @@
+namespace VeldeRen
+{
+  public enum ModeEnum
+  {
+    tmStandard,
+    tmProfessional,
+  }
+}
