@@ -29,9 +29,9 @@ namespace eDocLoaderCompleter
                 // Normal flow to run eDoc
 
                 string completePath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-                completePath = completePath.Substring(8).Replace("/", "\\");
-                string path = completePath.Substring(0, completePath.LastIndexOf("\\")) + "\\eDocLoader.exe";
-                System.Diagnostics.Process.Start(path);
+                completePath = new Uri(completePath).LocalPath;
+                string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(completePath), "eDocLoader.exe");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = false });
             }
             catch (Exception ex)
             {
@@ -47,9 +47,10 @@ namespace eDocLoaderCompleter
             {
                 Runspace runspace = RunspaceFactory.CreateRunspace();
                 runspace.Open();
-                Pipeline pipeline = runspace.CreatePipeline();
-                pipeline.Commands.AddScript(scriptText);
-                pipeline.Commands.Add("Out-String");
+                PowerShell pipeline = PowerShell.Create();
+                pipeline.Runspace = runspace;
+                pipeline.AddScript(scriptText);
+                pipeline.AddCommand("Out-String");
 
                 // Out-String folds the whole pipeline output into text, which is split back into
                 // lines below.
