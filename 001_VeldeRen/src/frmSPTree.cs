@@ -126,7 +126,7 @@ namespace VeldeRen
         public string hlp_OnAuthenticationCompleted(AuthenticationType authType)
         {
             if (mSettings.Product.LicenseType == LorlevoLicType.Enterprise) return "OK";
-            if (authType == AuthenticationType.SP365)
+            if (authType == AuthenticationType.atClaimsAuthentication)
             {
                 if (!mSettings.Product.AdditionalInfo.Contains("365") &&
                     !mSettings.Product.AdditionalInfo.Contains("SPALL"))

@@ -36,7 +36,7 @@ namespace VeldeRen
 			// document.
 			ZonalOCRTemlateDef.CurrentZOCRTemplate = new XmlDocument();
             
-		    if (source == ZoneTemplateSource.FileSystem)
+		    if (source == ZoneTemplateSource.UserSettings)
 		    {
 				string templateFile;
 				
@@ -121,11 +121,11 @@ namespace VeldeRen
 		private PropertyDestination GetPropertyDestination()
 		{
 			if (CRMSourceData != null)
-				return PropertyDestination.CRM;
+				return PropertyDestination.pdCRM;
 			else if (SPData != null)
-				return PropertyDestination.Document;
+				return PropertyDestination.pdSharePoint;
 			else
-				return PropertyDestination.Document;
+				return PropertyDestination.pdSharePoint;
 		}
 		
 		/// <summary>
@@ -220,7 +220,7 @@ namespace VeldeRen
 				// Dates are converted from the input format to the output format. For example,
 				// with input "dd.MM.yyyy" and output "yyyy-MM-dd", "05.03.2024" becomes
 				// "2024-03-05". Text that does not parse is stored unchanged.
-				if (elm.PropertyType == PropertyType.DATEVAL)
+				if (elm.PropertyType == PropertyType.ptDate)
 				{
 					try
 					{
@@ -316,16 +316,16 @@ namespace VeldeRen
                     switch (oneField.SelectSingleNode("VALUETYPE").InnerText)
                     {
                     case "NUM":
-                        ocrOut.PropertyType = PropertyType.NUMVAL;
+                        ocrOut.PropertyType = PropertyType.ptNumber;
 						break;
 					case "DATE":
-						ocrOut.PropertyType = PropertyType.DATEVAL;
+						ocrOut.PropertyType = PropertyType.ptDate;
                         break;
                     case "URL":
-                        ocrOut.PropertyType = PropertyType.URLVAL;
+                        ocrOut.PropertyType = PropertyType.ptURL;
                         break;
                     default:
-                        ocrOut.PropertyType = PropertyType.TEXTVAL;
+                        ocrOut.PropertyType = PropertyType.ptString;
                         break;
                     }
 				}
@@ -748,13 +748,13 @@ namespace VeldeRen
 					switch(f.SelectSingleNode("TYPE").InnerText)
                     {
                     case "NUM":
-                        pType = PropertyType.NUMVAL;
+                        pType = PropertyType.ptNumber;
                         break;
                     case "DATE":
-                        pType = PropertyType.DATEVAL;
+                        pType = PropertyType.ptDate;
                         break;
                     default:
-                        pType = PropertyType.TEXTVAL;
+                        pType = PropertyType.ptString;
                         break;
                     }
                     

@@ -168,7 +168,7 @@ namespace VeldeRen
 
             string fileName = "ocrt" +  GetDateTimeStringForFileName() + ".xml";
 
-            if (destination == ZoneTemplateSource.Local)
+            if (destination == ZoneTemplateSource.UserSettings)
             {
                 string templatePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Lorlevo OCR Templates");
                 if (String.IsNullOrEmpty(fullPath))
@@ -236,7 +236,7 @@ namespace VeldeRen
                 string listId = null;
                 // A list id is sent only for the list-item destination; for other server
                 // destinations it stays null.
-                if (destination == ZoneTemplateSource.SPListItem) listId = SPData.ListId;
+                if (destination == ZoneTemplateSource.SPSSettings) listId = SPData.ListId;
                 helper.ServerTemplateSave(SPData.SiteURL, listId, templateName, comment, fileName, xmlDoc.InnerXml, globalSettings.UseFormsAuthentication);
             }
             // The generated file name is returned even when fullPath was used, so callers do not

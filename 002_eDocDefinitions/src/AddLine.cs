@@ -5,7 +5,7 @@ namespace eDocDefinitions
     public enum UIItemState { uiVisible, uiHidden, uiDisabled }
     public enum AuthenticationType
     {
-        atNone, atClaimsAuthentication, atSavedData, atWindowsAuthentication, atUserEnteredData, atFormsAuthentication
+        atNoAuthentication, atClaimsAuthentication, atTemporaryUserCredentials, atDefaultCredentials, atUserCredentials, atFormsAuthentication
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ namespace eDocDefinitions
 
     public enum PropertyType { ptString, ptNumber, ptDate, ptURL, ptLookup, ptChoice, ptBool }
 
-    public enum PropertyDestination { pdCommon, pdSharePoint, pdCRM }
+    public enum PropertyDestination { pdCommon, pdSharePoint, pdCRM, pdOutputOnly }
 
     public enum InvoiceTicketType { etUnknown, etInvoice, etTicket }
 
@@ -56,7 +56,7 @@ namespace eDocDefinitions
     /// </summary>
     public delegate void EventProgress(object sender, int progressValue, int totalValue);
 
-    public enum ZoneTemplateSource { scUser, scLibrary, scSite }
+    public enum ZoneTemplateSource { UserSettings, SPSSettings, SiteSettings }
 
     public enum ZoneStateEnum { zcField, zcAnchor, zcMixed }
 

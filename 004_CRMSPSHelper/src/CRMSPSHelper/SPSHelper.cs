@@ -682,6 +682,35 @@ namespace CRMSPSHelper
         }
 
         /// <summary>
+        /// The form that also takes the sign-in options. They only concern SharePoint Online; the
+        /// upload itself is the same.
+        /// </summary>
+        public void UploadToSharePoint(
+            List<ResultDocument> documents,
+            SPSResult resInfo,
+            string serverURL, string siteURL, string folderURL,
+            bool formsAuthentication, bool correctName, SharePointAuthenticationOptions authOptions)
+        {
+            UploadToSharePoint(documents, resInfo, serverURL, siteURL, folderURL, formsAuthentication, correctName);
+        }
+
+        /// <summary>
+        /// Interactive SharePoint Online sign-in (modern authentication), run before an upload to
+        /// SharePoint Online. It needs the Microsoft sign-in service, which on-premises sites never
+        /// reach; here it checks the options and cancellation and then reports that the service is
+        /// not available.
+        /// </summary>
+        public void PrepareSharePointOnlineModernAuthentication(SharePointAuthenticationOptions authOptions, System.Threading.CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (authOptions == null || authOptions.OnlineAuthenticationMode != SharePointOnlineAuthenticationMode.Modern)
+                return;
+            if (!authOptions.CustomerAppRegistrationConfigured)
+                throw new ApplicationException(authOptions.CustomerAppRegistrationRequiredMessage);
+            throw new NotSupportedException("SharePoint Online modern sign-in needs the Microsoft sign-in service, which is not available.");
+        }
+
+        /// <summary>
         /// Marks the uploaded file's OCR field true. It returns false on any failure, including
         /// when the library has no OCR field.
         /// </summary>
@@ -765,7 +794,7 @@ namespace CRMSPSHelper
                         bool probs = false;
                         foreach (ExternalProperty prop in props.Properties)
                         {
-                            if ((prop.Destination != PropertyDestination.pdSharePoint) && (prop.Destination != PropertyDestination.pdNone))
+                            if ((prop.Destination != PropertyDestination.pdSharePoint) && (prop.Destination != PropertyDestination.pdCommon))
                                 continue;
                             // "displayproperror" is a flag rather than a field. It only takes
                             // effect for properties that come after it in the collection, since
@@ -818,7 +847,7 @@ namespace CRMSPSHelper
                             {
                                 switch (prop.PropType)
                                 {
-                                    case PropertyType.pdateLink:
+                                    case PropertyType.ptURL:
                                         {
                                             FieldUrlValue fieldUrlValue = new FieldUrlValue();
                                             fieldUrlValue.Description = prop.URLDescription;
@@ -826,7 +855,7 @@ namespace CRMSPSHelper
                                             item1[propName] = fieldUrlValue;
                                             break;
                                         }
-                                    case PropertyType.plookup:
+                                    case PropertyType.ptLookup:
                                         {
                                             FieldLookupValue fieldLookupValue = new FieldLookupValue();
                                             // A lookup value must be the numeric ID of the target
@@ -836,7 +865,7 @@ namespace CRMSPSHelper
                                             item1[propName] = fieldLookupValue;
                                             break;
                                         }
-                                    case PropertyType.pyesno:
+                                    case PropertyType.ptBool:
                                         {
                                             // Only "1" means yes. Any other text, including
                                             // "true", stores false.
@@ -923,7 +952,7 @@ namespace CRMSPSHelper
         /// Fills res with the site's node data and returns "OK", or the exception message on
         /// failure.
         /// </summary>
-        public string GetSiteData(string siteURL, bool useFormsAuth, SPNodeData res)
+        public string GetSiteData(string siteURL, bool useFormsAuth, SPNodeData res, SharePointAuthenticationOptions authOptions)
         {
             try
             {
@@ -958,7 +987,7 @@ namespace CRMSPSHelper
         /// Returns an empty string when the folder exists. Otherwise it returns the error text, so
         /// the caller must compare against "" rather than "OK".
         /// </summary>
-        public string FolderExists(SPNodeData folderData, bool useFormsAuth)
+        public string FolderExists(SPNodeData folderData, bool useFormsAuth, SharePointAuthenticationOptions authOptions)
         {
             try
             {
@@ -987,7 +1016,7 @@ namespace CRMSPSHelper
         /// Adds the direct subfolders of the parent, keyed by name, skipping "Forms". Subfolders
         /// that fail to load, or whose name is already a key, are silently left out.
         /// </summary>
-        public void GetSubFolders(SPNodeData parentData, bool useFormsAuth, SortedDictionary<string, SPNodeData> resList)
+        public void GetSubFolders(SPNodeData parentData, bool useFormsAuth, SortedDictionary<string, SPNodeData> resList, SharePointAuthenticationOptions authOptions)
         {
             using (var clientContext = new ClientContext(parentData.SiteURL))
             {
@@ -1038,7 +1067,7 @@ namespace CRMSPSHelper
             }
         }
 
-        public void GetSiteLibraries(string siteURL, bool useFormsAuth, SortedDictionary<string, SPNodeData> resList)
+        public void GetSiteLibraries(string siteURL, bool useFormsAuth, SortedDictionary<string, SPNodeData> resList, SharePointAuthenticationOptions authOptions)
         {
             using (var clientContext = new ClientContext(siteURL))
             {
@@ -1136,7 +1165,7 @@ namespace CRMSPSHelper
         /// first and holds the exception text on failure. An authentication failure returns null
         /// instead of a document.
         /// </summary>
-        public XmlDocument GetLibraryFields(string siteURL, Guid listID, bool useFormsAuth)
+        public XmlDocument GetLibraryFields(string siteURL, Guid listID, bool useFormsAuth, SharePointAuthenticationOptions authOptions)
         {
             XmlDocument doc = new XmlDocument();
             XmlNode root = doc.CreateElement("FIELDS");
@@ -1489,7 +1518,7 @@ namespace CRMSPSHelper
                     }
                     //Add items for current library
                     ZoneOCRTemplates item = new ZoneOCRTemplates();
-                    item.Category = ZoneTemplateSource.tsLibrary;
+                    item.Category = ZoneTemplateSource.SPSSettings;
                     lstZoneOCR.Add(item);
                     if (!string.IsNullOrEmpty(listID))
                         FillSharePointTemplates(clientContext, list, "<View><ViewFields><FieldRef Name=\"TemplateDisplayName\" /><FieldRef Name=\"Comment\" /></ViewFields>" +
@@ -1501,7 +1530,7 @@ namespace CRMSPSHelper
                         item = new ZoneOCRTemplates();
                         lstZoneOCR.Add(item);
                     }
-                    item.Category = ZoneTemplateSource.tsLibraryOther;
+                    item.Category = ZoneTemplateSource.SiteSettings;
                     FillSharePointTemplates(clientContext, list, "<View><ViewFields><FieldRef Name=\"TemplateDisplayName\" /><FieldRef Name=\"Comment\" /></ViewFields>" +
                         "<Query><Where><IsNull><FieldRef Name='Library' /></IsNull></Where></Query><OrderBy>" +
                         "<FieldRef Name=\"TemplateDisplayName\" /></OrderBy><RowLimit>100</RowLimit></View>", item.Category, item.Templates);
@@ -1592,6 +1621,37 @@ namespace CRMSPSHelper
             }
             res.Custom1 = resFile;
 
+            return res;
+        }
+
+        /// <summary>
+        /// Downloads up to maxCount items of the library (all folders, in ID order) into
+        /// destinationPath, one DownloadDocumentById call each, and returns those that gave a file.
+        /// </summary>
+        public List<SharePointData> DownloadDocuments(string siteURL, Guid lstID, string destinationPath, List<string> allowedExtensions, bool useFormsAuth, int maxCount)
+        {
+            List<SharePointData> res = new List<SharePointData>();
+            List<int> ids = new List<int>();
+            using (var clientContext = new ClientContext(siteURL))
+            {
+                //Authenticate
+                if (!AuthenticateClientContext(siteURL, clientContext, useFormsAuth))
+                {
+                    throw new System.ApplicationException("Authentication error");
+                }
+                List list = clientContext.Web.Lists.GetById(lstID);
+                CamlQuery camlQuery = new CamlQuery();
+                camlQuery.ViewXml = "<View Scope=\"RecursiveAll\"><Query><OrderBy><FieldRef Name=\"ID\" /></OrderBy></Query><RowLimit>" + maxCount.ToString() + "</RowLimit></View>";
+                ListItemCollection items = list.GetItems(camlQuery);
+                clientContext.Load(items);
+                clientContext.ExecuteQuery();
+                foreach (ListItem item in items) ids.Add(item.Id);
+            }
+            foreach (int id in ids)
+            {
+                SharePointData data = DownloadDocumentById(siteURL, lstID, destinationPath, allowedExtensions, id);
+                if (!string.IsNullOrEmpty(data.Custom1)) res.Add(data);
+            }
             return res;
         }
 
