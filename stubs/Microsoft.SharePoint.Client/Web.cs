@@ -27,7 +27,8 @@ namespace Microsoft.SharePoint.Client
 
         internal override void Retrieve()
         {
-            Url = Context.Authority + Store.SiteCollectionOf(((ClientContext)Context).ContextSite());
+            string collection = Store.SiteCollectionOf(((ClientContext)Context).ContextSite());
+            Url = Context.Authority + (collection == "/" ? "" : collection);
         }
     }
 
