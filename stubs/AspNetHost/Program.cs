@@ -59,13 +59,39 @@ namespace AspNetHost
         }
     }
 
+    // A GET request for the application-relative path "page" (SimpleWorkerRequest alone would take the part after
+    // its first "/" as path info).
     public class Request : SimpleWorkerRequest
     {
         public int Status = 200;
         public string ContentType = "text/html";
+        private readonly string path;
+        private readonly string query;
 
         public Request(string page, string query, TextWriter output) : base(page, query, output)
         {
+            path = "/" + page;
+            this.query = query;
+        }
+
+        public override string GetUriPath()
+        {
+            return path;
+        }
+
+        public override string GetFilePath()
+        {
+            return path;
+        }
+
+        public override string GetPathInfo()
+        {
+            return "";
+        }
+
+        public override string GetRawUrl()
+        {
+            return string.IsNullOrEmpty(query) ? path : path + "?" + query;
         }
 
         public override void SendStatus(int statusCode, string statusDescription)
