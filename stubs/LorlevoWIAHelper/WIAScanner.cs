@@ -1,0 +1,129 @@
+// Stand-in for the vendor WIA scanning helper LorlevoWIAHelper (outside code), over the same
+// stand-in scanners as the NTwain stand-in.
+//
+// Devices: the environment variable EDOC_SCANNER_FEEDER names one or more folders (separated by
+// Path.PathSeparator, ':' on Linux, ';' on Windows); each folder is one device, whose id is the
+// folder's name, and is that device's feeder.
+//
+// API:
+//   List<string> WIAScanner.GetDevices()
+//       the device ids, in setting order.
+//   List<string> WIAScanner.Scan(string deviceId, int colorIntent, int resolution, bool feeder,
+//                                bool duplex, string destinationFolder)
+//       scans from the device (a null or empty id means the first) and returns the full paths of
+//       the page files written to destinationFolder, in page order, named
+//       WIA_<ticks>_<0001...>.png so no earlier file is overwritten.
+//       - feeder true: each image of the feeder folder (.bmp .gif .jpg .jpeg .png .tif .tiff) is
+//         one page, in name order (ordinal); feeder false (flatbed): only the first image.
+//         An empty feeder gives an empty list.
+//       - colorIntent as WIA's intents (and eDocDefinitions.ScanColor's numbers): 1 colour,
+//         2 grey, 4 black and white; any other value keeps the image's colours.
+//       - resolution (DPI) is written into each page; the pixels are the feeder image's.
+//       - duplex is accepted for the settings' sake: each feeder image already is one side.
+//       Throws InvalidOperationException when no device is set up or the id is unknown, and
+//       DirectoryNotFoundException when destinationFolder does not exist.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace LorlevoWIAHelper
+{
+    public static class WIAScanner
+    {
+        public const string FeederVariable = "EDOC_SCANNER_FEEDER";
+        private static readonly string[] ImageExtensions = { ".bmp", ".gif", ".jpg", ".jpeg", ".png", ".tif", ".tiff" };
+
+        public static List<string> GetDevices()
+        {
+            return FeederFolders().Select(f => Path.GetFileName(f)).ToList();
+        }
+
+        public static List<string> Scan(string deviceId, int colorIntent, int resolution, bool feeder, bool duplex, string destinationFolder)
+        {
+            var folders = FeederFolders();
+            var folder = String.IsNullOrEmpty(deviceId)
+                ? folders.FirstOrDefault()
+                : folders.FirstOrDefault(f => String.Compare(Path.GetFileName(f), deviceId, true) == 0);
+            if (folder == null)
+                throw new InvalidOperationException(folders.Count == 0
+                    ? "No WIA scanner found (" + FeederVariable + " names no feeder folder)."
+                    : "WIA scanner not found: " + deviceId);
+            if (!Directory.Exists(destinationFolder))
+                throw new DirectoryNotFoundException("Destination folder doesn't exist: " + destinationFolder);
+
+            var pages = new List<string>();
+            if (Directory.Exists(folder))
+            {
+                pages = Directory.GetFiles(folder)
+                    .Where(f => ImageExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+                    .OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToList();
+            }
+            if (!feeder && pages.Count > 1)
+                pages.RemoveRange(1, pages.Count - 1);
+
+            var stem = "WIA_" + DateTime.Now.Ticks + "_";
+            var written = new List<string>();
+            for (int i = 0; i < pages.Count; i++)
+            {
+                var target = Path.Combine(destinationFolder, stem + (i + 1).ToString("0000") + ".png");
+                using (var page = DrawPage(pages[i], colorIntent, resolution))
+                    page.Save(target, ImageFormat.Png);
+                written.Add(target);
+            }
+            return written;
+        }
+
+        private static List<string> FeederFolders()
+        {
+            var setting = Environment.GetEnvironmentVariable(FeederVariable);
+            if (String.IsNullOrEmpty(setting))
+                return new List<string>();
+            return setting.Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(f => f.TrimEnd('/', '\\')).ToList();
+        }
+
+        /// <summary>Redraws a feeder image as a scanned page in the colour intent and resolution.</summary>
+        private static Bitmap DrawPage(string file, int colorIntent, int resolution)
+        {
+            Bitmap page;
+            using (var paper = new Bitmap(file))
+            {
+                page = new Bitmap(paper.Width, paper.Height, PixelFormat.Format24bppRgb);
+                using (var g = Graphics.FromImage(page))
+                {
+                    g.Clear(Color.White);
+                    g.DrawImage(paper, 0, 0, paper.Width, paper.Height);
+                }
+            }
+
+            if (colorIntent == 2 || colorIntent == 4)
+            {
+                var rect = new Rectangle(0, 0, page.Width, page.Height);
+                var data = page.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+                var pixels = new byte[data.Stride * page.Height];
+                Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
+                for (int y = 0; y < page.Height; y++)
+                {
+                    for (int x = 0; x < page.Width; x++)
+                    {
+                        int i = y * data.Stride + x * 3;
+                        int level = (pixels[i] * 114 + pixels[i + 1] * 587 + pixels[i + 2] * 299) / 1000;
+                        if (colorIntent == 4)
+                            level = level < 128 ? 0 : 255;
+                        pixels[i] = pixels[i + 1] = pixels[i + 2] = (byte)level;
+                    }
+                }
+                Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
+                page.UnlockBits(data);
+            }
+
+            if (resolution > 0)
+                page.SetResolution(resolution, resolution);
+            return page;
+        }
+    }
+}
