@@ -18,7 +18,8 @@
 //         An empty feeder gives an empty list.
 //       - colorIntent as WIA's intents (and eDocDefinitions.ScanColor's numbers): 1 colour,
 //         2 grey, 4 black and white; any other value keeps the image's colours.
-//       - resolution (DPI) is written into each page; the pixels are the feeder image's.
+//       - resolution (DPI) is set on each page image (Bitmap.SetResolution; Mono's libgdiplus
+//         writes no resolution into PNG files); the pixels are the feeder image's.
 //       - duplex is accepted for the settings' sake: each feeder image already is one side.
 //       Throws InvalidOperationException when no device is set up or the id is unknown, and
 //       DirectoryNotFoundException when destinationFolder does not exist.

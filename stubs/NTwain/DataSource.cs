@@ -2,7 +2,8 @@
 // scanner whose feeder is a folder of image files (.bmp .gif .jpg .jpeg .png .tif .tiff). Enable
 // transfers each image of the folder as one page, in name order (ordinal); with the feeder
 // capability off (flatbed) only the first. Each page is the image redrawn in the set pixel type
-// (RGB, Gray or BlackWhite) and tagged with the set resolution, delivered as a native (BMP) image.
+// (RGB, Gray or BlackWhite) and tagged with the set resolution (Bitmap.SetResolution; Mono's
+// libgdiplus writes no resolution into BMP data), delivered as a native (BMP) image.
 // An empty or missing feeder transfers nothing. The user interface is never shown: ShowUI scans
 // as NoUI does, with the capabilities as set.
 using NTwain.Data;
