@@ -141,11 +141,14 @@ namespace VeldeRen
                         if (sourceIsTemporary) page.ImagePathes.SourceFile = sFilePath;
                         added.Add(page);
 
-                        page.ImagePathes.HResolution = (int)Math.Round(img.HorizontalResolution);
-                        page.ImagePathes.VResolution = (int)Math.Round(img.VerticalResolution);
+                        // A file that names no resolution counts as 96 DPI.
+                        float hRes = img.HorizontalResolution > 0 ? img.HorizontalResolution : 96;
+                        float vRes = img.VerticalResolution > 0 ? img.VerticalResolution : hRes;
+                        page.ImagePathes.HResolution = (int)Math.Round(hRes);
+                        page.ImagePathes.VResolution = (int)Math.Round(vRes);
                         using (Bitmap screen = new Bitmap(img.Width, img.Height, PixelFormat.Format24bppRgb))
                         {
-                            screen.SetResolution(img.HorizontalResolution, img.VerticalResolution);
+                            screen.SetResolution(hRes, vRes);
                             using (Graphics g = Graphics.FromImage(screen))
                             {
                                 g.Clear(Color.White);
