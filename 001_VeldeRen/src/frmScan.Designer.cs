@@ -1,0 +1,244 @@
+namespace VeldeRen
+{
+    partial class frmScan
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        // InitializeComponent is in frmScan.6.cs.
+
+        private System.Windows.Forms.Panel panelGlobal;
+        private System.Windows.Forms.Panel panelView;
+        private System.Windows.Forms.Panel pnlMainImageParent;
+        private System.Windows.Forms.RichTextBox richTextBox1;
+        private System.Windows.Forms.Label lngAnchorsLimitExceeded;
+        private System.Windows.Forms.Panel pWait;
+        private System.Windows.Forms.Label lblUploadProgress;
+        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.Label lbSaveStatus;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.Label lngOperationSuccess;
+        private System.Windows.Forms.Label lngUnsavedWarning;
+        private System.Windows.Forms.Label lngNoPages;
+        private System.Windows.Forms.Label lblNoFrontalix;
+        private System.Windows.Forms.Label lngErrorEmptyTemplate;
+        private System.Windows.Forms.Label lngLoadZonePage;
+        private System.Windows.Forms.Label lngBarcodeNotFound;
+        private System.Windows.Forms.Label lngBarcodeValue;
+        private System.Windows.Forms.Label lngLoadBarcodePage;
+        private System.Windows.Forms.Label lngPageFrom;
+        private System.Windows.Forms.Label lngSeparatorRecognition;
+        private System.Windows.Forms.Label lngSavingFiles;
+        private System.Windows.Forms.Label lngBarcodeRecognition;
+        private System.Windows.Forms.Label lngApplicationNotFound;
+        private System.Windows.Forms.Label lngOpenFile;
+        private System.Windows.Forms.Label lngOf;
+        private System.Windows.Forms.Label lngPage;
+        private System.Windows.Forms.Label lngDeletePage;
+        private System.Windows.Forms.Label lngQuickScanDir;
+        private System.Windows.Forms.Label lngFileNotAdded;
+        private System.Windows.Forms.Label lngLoad;
+        private System.Windows.Forms.Label lngOCRFileNotExist;
+        private System.Windows.Forms.Label lngRemovePage;
+        private System.Windows.Forms.Label lngFrom;
+        private System.Windows.Forms.Label lngPreparePage;
+        private System.Windows.Forms.Label lngDocNotCreated;
+        private System.Windows.Forms.Label lngOpen;
+        private System.Windows.Forms.Label lngDocument;
+        private System.Windows.Forms.Label lngDocsSaved;
+        private System.Windows.Forms.Label lngribBtnSavePerPage2;
+        private System.Windows.Forms.Label lngribBtnSave2;
+        private System.Windows.Forms.Label lngribBtnQuickScan2;
+        private System.Windows.Forms.Label lngribBtnScanPage2;
+        private System.Windows.Forms.Label lngribBtnScan2;
+        private System.Windows.Forms.Label lngOrbMenu;
+        private System.Windows.Forms.PictureBox mainPicture;
+        private System.Windows.Forms.Label lbPageNum;
+        private System.Windows.Forms.Panel panelLeft;
+        private System.Windows.Forms.FlowLayoutPanel panelPreview;
+        private System.Windows.Forms.Button btnNextThumbnails;
+        private System.Windows.Forms.Button btnPreviousThumbnails;
+        private System.Windows.Forms.Timer timerScanLauncher;
+        private System.Windows.Forms.OpenFileDialog dlgOpenFile;
+        private System.Windows.Forms.SaveFileDialog dlgSaveFile;
+        private System.Windows.Forms.Panel pnlSave1;
+        private System.Windows.Forms.Label lblSaveSeparate;
+        private System.Windows.Forms.Label lblSaveSelected;
+        private System.Windows.Forms.CheckBox cbSelectedPages;
+        private System.Windows.Forms.CheckBox cbSeparatePage;
+        private System.Windows.Forms.Label lblSaveOptions;
+        private System.Windows.Forms.Timer timerBringToFront;
+        private System.Windows.Forms.Timer timerPDFConverter;
+        private System.Windows.Forms.ContextMenuStrip mn0;
+        private System.Windows.Forms.ToolStripMenuItem mnMoveFirst;
+        private System.Windows.Forms.ToolStripMenuItem mnUp;
+        private System.Windows.Forms.ToolStripMenuItem mnDown;
+        private System.Windows.Forms.ToolStripMenuItem mnMoveLast;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripMenuItem mnDelete;
+        private System.Windows.Forms.Timer timerQuickScanToSP;
+        private System.Windows.Forms.Panel pnlSave5;
+        private System.Windows.Forms.Button btnSaveSP;
+        private System.Windows.Forms.Panel panel2;
+        private System.Windows.Forms.Button ribBtnSave5;
+        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
+        private System.Windows.Forms.Panel pnlOkCancel5;
+        private System.Windows.Forms.Button rbBtnCancel5;
+        private System.Windows.Forms.Panel panel3;
+        private System.Windows.Forms.Button rbBtnOk5;
+        private System.Windows.Forms.Panel pnlScan5;
+        private System.Windows.Forms.Button ribBtnQuickScan5;
+        private System.Windows.Forms.Button ribBtnScanPage5;
+        private System.Windows.Forms.Button ribBtnScan5;
+        private System.Windows.Forms.Panel panel4;
+        private System.Windows.Forms.Panel pnlFileSystem5;
+        private System.Windows.Forms.Panel panel6;
+        private System.Windows.Forms.Button ribBtnOpen5;
+        private System.Windows.Forms.Panel pnlOCR5;
+        private System.Windows.Forms.Button ribOCRLanguage5;
+        private System.Windows.Forms.Label rblblOCRLanguages5;
+        private System.Windows.Forms.CheckBox ribcbOCR5;
+        private System.Windows.Forms.Panel panel8;
+        private System.Windows.Forms.Panel panel10;
+        private System.Windows.Forms.RadioButton rbAISummary;
+        private System.Windows.Forms.RadioButton rbAIContent;
+        private System.Windows.Forms.Button btnCustomSP;
+        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Panel panel5;
+        private System.Windows.Forms.Button ribBtnSettings5;
+        private System.Windows.Forms.TabControl tabControlMain;
+        private System.Windows.Forms.TabPage tabHome5;
+        private System.Windows.Forms.TabPage tabImages5;
+        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel2;
+        private System.Windows.Forms.Panel pnlNavigation5;
+        private System.Windows.Forms.Button ribBtnRight5;
+        private System.Windows.Forms.Panel panel9;
+        private System.Windows.Forms.Button ribBtnLeft5;
+        private System.Windows.Forms.Panel panelDeleteAll;
+        private System.Windows.Forms.Panel panel11;
+        private System.Windows.Forms.Button ribBtnClear5;
+        private System.Windows.Forms.Panel pnlCurrentPage5;
+        private System.Windows.Forms.Button ribBtnZoomOut5;
+        private System.Windows.Forms.Button ribBtnZoomIn5;
+        private System.Windows.Forms.Panel panel12;
+        private System.Windows.Forms.Panel panel7;
+        private System.Windows.Forms.NumericUpDown ribudZoom5;
+        private System.Windows.Forms.Button ribBtnDelete5;
+        private System.Windows.Forms.Button ribBtnRotate5;
+        private System.Windows.Forms.Panel panel13;
+        private System.Windows.Forms.Panel panel14;
+        private System.Windows.Forms.Panel panel15;
+        private System.Windows.Forms.Panel panel18;
+        private System.Windows.Forms.Panel panel19;
+        private System.Windows.Forms.TabPage tabZones5;
+        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel3;
+        private System.Windows.Forms.Panel panel20;
+        private System.Windows.Forms.Panel panel21;
+        private System.Windows.Forms.Panel rbPanelBarcodeZones5;
+        private System.Windows.Forms.Button rbtnSaveZones5;
+        private System.Windows.Forms.Button rbtnCancelZones5;
+        private System.Windows.Forms.Button rbtnAddZone5;
+        private System.Windows.Forms.Panel panel25;
+        private System.Windows.Forms.Panel panel26;
+        private System.Windows.Forms.Panel panel27;
+        private System.Windows.Forms.Panel panel28;
+        private System.Windows.Forms.Panel panel29;
+        private System.Windows.Forms.TabPage tabOCRZones5;
+        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel4;
+        private System.Windows.Forms.Panel panel16;
+        private System.Windows.Forms.Panel panel17;
+        private System.Windows.Forms.Panel rbPanelOCRZones5;
+        private System.Windows.Forms.Button ribBtnSaveAsOCRTemplate5;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Button ribBtnLoadOCRTemplate5;
+        private System.Windows.Forms.Button ribBtnSaveOCRTemplate5;
+        private System.Windows.Forms.Button ribBtnOCRTemplates5;
+        private System.Windows.Forms.Panel panel23;
+        private System.Windows.Forms.Panel rbPanelOCRControls5;
+        private System.Windows.Forms.Button ribBtnOCRSeparator5;
+        private System.Windows.Forms.Button ribBtnOCRTemplateApplyToAll5;
+        private System.Windows.Forms.Panel panel34;
+        private System.Windows.Forms.Panel panel24;
+        private System.Windows.Forms.Panel panel30;
+        private System.Windows.Forms.Panel panel31;
+        private System.Windows.Forms.Panel panel32;
+        private System.Windows.Forms.Panel panel35;
+        private System.Windows.Forms.Button ribBtnOCRAnchor5;
+        private System.Windows.Forms.Button ribBtnOCRExpandProperties5;
+        private System.Windows.Forms.Panel panel36;
+        private System.Windows.Forms.TabPage tabTrial5;
+        private System.Windows.Forms.CheckBox rbcbTrialPropertiesRecognition5;
+        private System.Windows.Forms.RadioButton ribBtnTrialStandard5;
+        private System.Windows.Forms.RadioButton ribBtnTrialPro5;
+        private System.Windows.Forms.TabPage tabInvoiceTickets;
+        private System.Windows.Forms.Panel panel106;
+        private System.Windows.Forms.Panel panel39;
+        private System.Windows.Forms.Panel panel47;
+        private System.Windows.Forms.Panel panel48;
+        private System.Windows.Forms.Button btnZoneRecognitionInvoices;
+        private System.Windows.Forms.Button btnZoneRecognitionTickets;
+        private System.Windows.Forms.Button btnIntermediate;
+        private System.Windows.Forms.Button btnSelectInvoiceCSV;
+        private System.Windows.Forms.Panel panel50;
+        private System.Windows.Forms.Panel panel51;
+        private System.Windows.Forms.Panel panel52;
+        private System.Windows.Forms.Panel panel53;
+        private System.Windows.Forms.Panel panelInvoiceTicketActions;
+        private System.Windows.Forms.Button btnInvTicketsCombineSave;
+        private System.Windows.Forms.Button btnLoadInvoices;
+        private System.Windows.Forms.Button btnLoadTickets;
+        private System.Windows.Forms.Panel panel55;
+        private System.Windows.Forms.Panel panelManualProperties;
+        private System.Windows.Forms.Button btnSaveInvTicketNumber;
+        private System.Windows.Forms.ComboBox cbInvoiceNo;
+        private System.Windows.Forms.Label lblInvoiceOrTicket;
+        private System.Windows.Forms.Label label7;
+        private System.Windows.Forms.Panel panelIntermediateStatus;
+        private System.Windows.Forms.CheckBox cbTwoTickets;
+        private System.Windows.Forms.CheckBox cbInvoiceUseZoneRecognition;
+        private System.Windows.Forms.Label lblInvoiceCount;
+        private System.Windows.Forms.Label lblTicketsCount;
+        private System.Windows.Forms.Label label9;
+        private System.Windows.Forms.Label label8;
+        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.TabPage tabPridaVan;
+        private System.Windows.Forms.Panel panelPridaVanProperties;
+        private System.Windows.Forms.Button btnSavePridaVanValue;
+        private System.Windows.Forms.ComboBox cbPridaVanValues;
+        private System.Windows.Forms.Label label10;
+        private System.Windows.Forms.Label label11;
+        private System.Windows.Forms.Panel pnlPridaVanActions;
+        private System.Windows.Forms.CheckBox cbPridaVanLog;
+        private System.Windows.Forms.Button btnPridaVanCombineAndSave;
+        private System.Windows.Forms.Button btnPridaVanRecognize;
+        private System.Windows.Forms.Panel panel56;
+        private System.Windows.Forms.TabPage tabCustom;
+        private System.Windows.Forms.FlowLayoutPanel flowPanelCustom;
+        private System.Windows.Forms.Panel panel45;
+        private System.Windows.Forms.Panel panel46;
+        private System.Windows.Forms.Panel panelQuickAccess;
+        private System.Windows.Forms.Button ribBtnOpen35;
+        private System.Windows.Forms.Button ribBtnScan35;
+        private System.Windows.Forms.Button ribBtnSave35;
+        private System.Windows.Forms.ToolTip toolTipQuickAccess;
+        private System.Windows.Forms.Panel panelTabs;
+        private System.Windows.Forms.OpenFileDialog dlgSelectCSV;
+        private System.Windows.Forms.FolderBrowserDialog dlgFolderInvTck;
+    }
+}
