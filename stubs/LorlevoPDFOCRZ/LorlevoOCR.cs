@@ -1,6 +1,6 @@
 // Stand-in for LorlevoOCR and OcrType of the vendor OCR/PDF toolkit LorlevoPDFOCRZ: lists the OCR
 // languages and recognises an image (or a rectangle of it) into eDocDefinitions OCR words by
-// handing it to Debian's tesseract ("tesseract img stdout -l eng[+deu] tsv").
+// handing it to Debian's tesseract ("tesseract img stdout -l eng[+deu]" with TSV output).
 //
 // Recognition API (for the page manager's OCRPages):
 //   OCRResult Recognize(string imagePath, OcrType type, LorlevoLanguage language1, LorlevoLanguage language2)
@@ -126,15 +126,14 @@ namespace LorlevoPDFOCRZ
                 codes.Add("eng");
 
             // The image is handed over as a PNG of the part to read, written by System.Drawing, so
-            // every format the program loads (and paths only Mono maps) reach tesseract alike.
+            // every format the program loads (and paths only Mono maps) reach tesseract alike. The
+            // PNG carries no resolution (libgdiplus keeps none), so tesseract estimates it.
             string tempImage = Path.Combine(Path.GetTempPath(), "lorlevoocr_" + Guid.NewGuid().ToString("N") + ".png");
             Point offset = Point.Empty;
-            int dpi;
             try
             {
                 using (Image img = ImageHelper.Load(imagePath))
                 {
-                    dpi = img.HorizontalResolution >= 70 ? (int)Math.Round(img.HorizontalResolution) : 300;
                     Rectangle part = new Rectangle(0, 0, img.Width, img.Height);
                     if (rect != Rectangle.Empty)
                         part.Intersect(rect);
@@ -151,7 +150,7 @@ namespace LorlevoPDFOCRZ
                         bmp.Save(tempImage, ImageFormat.Png);
                     }
                 }
-                string tsv = RunTesseract(tempImage, String.Join("+", codes.ToArray()), dpi);
+                string tsv = RunTesseract(tempImage, String.Join("+", codes.ToArray()));
                 OCRResult result = ParseTsv(tsv, offset);
                 result.Language1 = language1;
                 result.Language2 = language2;
@@ -177,11 +176,11 @@ namespace LorlevoPDFOCRZ
             return byCode;
         }
 
-        private static string RunTesseract(string imageFile, string languages, int dpi)
+        private static string RunTesseract(string imageFile, string languages)
         {
             ProcessStartInfo psi = new ProcessStartInfo();
             psi.FileName = TesseractPath;
-            psi.Arguments = "\"" + imageFile + "\" stdout --tessdata-dir \"" + DataPath.TrimEnd('/', '\\') + "\" -l " + languages + " --dpi " + dpi + " tsv";
+            psi.Arguments = "\"" + imageFile + "\" stdout --tessdata-dir \"" + DataPath.TrimEnd('/', '\\') + "\" -l " + languages + " -c tessedit_create_tsv=1 -c tessedit_create_txt=0";
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;
             psi.RedirectStandardOutput = true;
