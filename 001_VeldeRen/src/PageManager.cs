@@ -5,6 +5,7 @@
 //   frmScan_Load: pageManager = new PageManager(globalSettings, panelPreview, mainPicture, mn0);
 //                 pageManager.OnPageChanged += pageManager_OnPageChanged;
 //                 pageManager.OnProgress += pageManager_OnProgress;
+//                 pageManager.ThumbnailLabelClick += PageManager_ThumbnailLabelClick;
 // settings.TemporaryPath is the folder of the page images (created when missing). The thumbnail menu
 // is set on every thumbnail, so the menu items pass it on as owner.SourceControl to pt_*Click.
 // AddPagesFromImage(path, sourceIsTemporary, source, [insertAt,] displayThumbnails) returns the number
@@ -50,6 +51,10 @@ namespace VeldeRen
         /// Progress of OCR and barcode recognition: page n of total.
         /// </summary>
         public event EventProgress OnProgress;
+        /// <summary>
+        /// The label over a thumbnail was clicked; the sender is the PageThumbnail.
+        /// </summary>
+        public event EventHandler ThumbnailLabelClick;
         #endregion
 
         public PageManager(csSettings settings, FlowLayoutPanel previewPanel, PictureBox mainPicture, ContextMenuStrip thumbnailMenu)
@@ -379,6 +384,8 @@ namespace VeldeRen
         {
             try
             {
+                // The language data lies in the program's OCR data folder.
+                if (!string.IsNullOrEmpty(mSettings.OCRDataPath)) LorlevoOCR.DataPath = mSettings.OCRDataPath;
                 LorlevoOCR ocr = new LorlevoOCR();
                 for (int i = 0; i < pages.Count; i++)
                 {
@@ -557,6 +564,7 @@ namespace VeldeRen
             pt.UpClick += new EventHandler(pt_UpClick);
             pt.DownClick += new EventHandler(pt_DownClick);
             pt.DeleteClick += new EventHandler(pt_DeleteClick);
+            pt.LabelClick += new EventHandler(pt_LabelClick);
             return pt;
         }
 
@@ -588,6 +596,11 @@ namespace VeldeRen
         {
             int i = GetPageIndexOfThumbnail(sender as PageThumbnail);
             if (i >= 0) SelectedPage = i;
+        }
+
+        private void pt_LabelClick(object sender, EventArgs e)
+        {
+            if (ThumbnailLabelClick != null) ThumbnailLabelClick(sender, e);
         }
 
         /// <summary>
