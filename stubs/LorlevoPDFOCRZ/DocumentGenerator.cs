@@ -130,9 +130,12 @@ namespace LorlevoPDFOCRZ
                     bw.Write(0u);
                     for (int i = 0; i < pages.Count; i++)
                     {
-                        using (Image img = ImageHelper.Load(pages[i].ImagePathes.OriginalImage))
+                        ImageSet set = pages[i].ImagePathes;
+                        using (Image img = ImageHelper.Load(set.OriginalImage))
                         using (Bitmap bmp = To24bpp(img))
                         {
+                            if (set.HResolution > 0 && set.VResolution > 0)
+                                bmp.SetResolution(set.HResolution, set.VResolution);
                             long ifd = TiffWriter.WritePage(bw, bmp);
                             fs.Position = nextIfdLink;
                             bw.Write((uint)ifd);
