@@ -238,13 +238,13 @@ namespace VeldeRen
                 tw.WriteElementString("SERVERRELATEDURL", secondData.ServerRelatedURL);
                 switch (secondData.NodeType)
                 {
-                    case SPNodeType.Folder:
+                    case SPNodeType.ntFolder:
                         tw.WriteElementString("NODETYPE", "FOLDER");
                         break;
-                    case SPNodeType.Library:
+                    case SPNodeType.ntLibrary:
                         tw.WriteElementString("NODETYPE", "LIBRARY");
                         break;
-                    case SPNodeType.Site:
+                    case SPNodeType.ntSite:
                         tw.WriteElementString("NODETYPE", "SITE");
                         break;
                 }
@@ -279,7 +279,7 @@ namespace VeldeRen
                 data.SiteURL = secondNode.SelectSingleNode("SITEURL").InnerText;
                 // The stored NODETYPE is ignored, since everything under FAVORITES is treated as a
                 // favourite.
-                data.NodeType = SPNodeType.Favorites;
+                data.NodeType = SPNodeType.ntFavorite;
                 if(secondNode.SelectSingleNode("FOLDERURL")!=null)
                     data.FolderURL = secondNode.SelectSingleNode("FOLDERURL").InnerText;
                 data.Selected = secondNode.SelectSingleNode("SELECTED").InnerText == "1";
@@ -311,13 +311,13 @@ namespace VeldeRen
                 switch (secondNode.SelectSingleNode("NODETYPE").InnerText)
                 {
                     case "SITE":
-                        data.NodeType = SPNodeType.Site;
+                        data.NodeType = SPNodeType.ntSite;
                         break;
                     case "LIBRARY":
-                        data.NodeType = SPNodeType.Library;
+                        data.NodeType = SPNodeType.ntLibrary;
                         break;
                     case "FOLDER":
-                        data.NodeType = SPNodeType.Folder;
+                        data.NodeType = SPNodeType.ntFolder;
                         break;
                 }
                 data.UniqID = new Guid(secondNode.SelectSingleNode("UNIQUEID").InnerText);
@@ -356,16 +356,16 @@ namespace VeldeRen
             newNode.Tag = dt;
             switch (dt.NodeType)
             {
-                case SPNodeType.Favorites:
+                case SPNodeType.ntFavorite:
                     newNode.ImageKey = "favorites";
                     break;
-                case SPNodeType.Folder:
+                case SPNodeType.ntFolder:
                     newNode.ImageKey = "folder";
                     break;
-                case SPNodeType.Library:
+                case SPNodeType.ntLibrary:
                     newNode.ImageKey = "library";
                     break;
-                case SPNodeType.Site:
+                case SPNodeType.ntSite:
                     newNode.ImageKey = "site";
                     break;
             }
@@ -421,7 +421,7 @@ namespace VeldeRen
             if (treeLibs.SelectedNode == null || 
                 treeLibs.SelectedNode.Tag == null) return;
             SPNodeData sp = (SPNodeData)treeLibs.SelectedNode.Tag;
-            if (sp.NodeType == SPNodeType.Site)
+            if (sp.NodeType == SPNodeType.ntSite)
             {
                 MessageBox.Show(lngSelectFolder.Text, "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -481,7 +481,7 @@ namespace VeldeRen
             {
                 // When no file name is needed, the result is a default location, and favourites
                 // are refused for that.
-                if (mSelectedLibrary.NodeType == SPNodeType.Favorites)
+                if (mSelectedLibrary.NodeType == SPNodeType.ntFavorite)
                 {
                     MessageBox.Show("Do not use Favorites for default library/folder", "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
@@ -557,14 +557,14 @@ namespace VeldeRen
             {
                 SPNodeData sp = (SPNodeData)e.Node.Tag;
                 sp.Selected = true;
-                btnAddToFavorites.Enabled = sp.NodeType != SPNodeType.Favorites && sp.NodeType != SPNodeType.Site;
+                btnAddToFavorites.Enabled = sp.NodeType != SPNodeType.ntFavorite && sp.NodeType != SPNodeType.ntSite;
                 miFavorites.Visible = btnAddToFavorites.Enabled;
-                btnRefreshNode.Enabled = sp.NodeType != SPNodeType.Favorites;
+                btnRefreshNode.Enabled = sp.NodeType != SPNodeType.ntFavorite;
                 miRefresh.Visible = btnRefreshNode.Enabled;
-                miRename.Visible = sp.NodeType == SPNodeType.Favorites;
-                miDeleteFavorite.Visible = sp.NodeType == SPNodeType.Favorites || sp.NodeType == SPNodeType.Site;
+                miRename.Visible = sp.NodeType == SPNodeType.ntFavorite;
+                miDeleteFavorite.Visible = sp.NodeType == SPNodeType.ntFavorite || sp.NodeType == SPNodeType.ntSite;
                 if (sp.Explored) return; 
-                if (sp.NodeType != SPNodeType.Folder && sp.NodeType != SPNodeType.Library) return; 
+                if (sp.NodeType != SPNodeType.ntFolder && sp.NodeType != SPNodeType.ntLibrary) return; 
                 currentNode = e.Node;
                 pbWaitSite.Visible = true;
                 FillLibs fDelegate = new FillLibs(FillSubFolders);
@@ -729,7 +729,7 @@ namespace VeldeRen
             for (int j = curnode.Nodes.Count - 1; j >= 0; j--) curnode.Nodes.RemoveAt(j);
             currentNode = curnode;
             FillLibs fd;
-            if(sp.NodeType==SPNodeType.Site)
+            if(sp.NodeType==SPNodeType.ntSite)
                 fd = new FillLibs(FillSiteLibraries);
             else
                 fd = new FillLibs(FillSubFolders);
@@ -767,7 +767,7 @@ namespace VeldeRen
             newNode.ContextMenuStrip = contextMenuStrip1;
 
             SPNodeData sp2 = new SPNodeData();
-            sp2.NodeType = SPNodeType.Favorites;
+            sp2.NodeType = SPNodeType.ntFavorite;
             sp2.Explored = true;
             sp2.Selected = false;
             sp2.ServerRelatedURL = nodeToAdd.ServerRelatedURL;
@@ -790,7 +790,7 @@ namespace VeldeRen
             TreeNode curnode = treeLibs.SelectedNode;
             if (curnode == null || curnode.Tag == null) return;
             SPNodeData sp = (SPNodeData)curnode.Tag;
-            if (sp.NodeType == SPNodeType.Favorites)
+            if (sp.NodeType == SPNodeType.ntFavorite)
             {
                 curnode.Remove();
             }
@@ -801,7 +801,7 @@ namespace VeldeRen
             TreeNode curnode = treeLibs.SelectedNode;
             if (curnode == null || curnode.Tag == null) return;
             SPNodeData sp = (SPNodeData)curnode.Tag;
-            if (sp.NodeType != SPNodeType.Favorites) return;
+            if (sp.NodeType != SPNodeType.ntFavorite) return;
             frmBookmark f = new frmBookmark();
             f.BookmarkName = sp.Title;
             // Both the node text and Title are updated, because SaveTree writes Title.
@@ -818,7 +818,7 @@ namespace VeldeRen
             if (curnode == null || curnode.Tag == null) return;
             SPNodeData sp = (SPNodeData)curnode.Tag;
             // Removing a site node also removes its whole subtree from the saved tree.
-            if(sp.NodeType != SPNodeType.Favorites && sp.NodeType != SPNodeType.Site) return;
+            if(sp.NodeType != SPNodeType.ntFavorite && sp.NodeType != SPNodeType.ntSite) return;
             curnode.Remove();
         }
     }

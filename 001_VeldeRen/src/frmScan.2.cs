@@ -8,18 +8,14 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using eDocDefinitions;
-using AutoUpload;
 using LorlevoPDFOCRZ;
 using LorlevoWIAHelper;
 using System.Linq;
 using System.Xml.Linq;
 using LorlevoServerUtilities;
-using LorlevoStationExtender.SharePoint;
 using System.Resources;
-using LorlevoStationExtender.Integration;
 using Microsoft.Web.WebView2.Core;
 using System.Collections.Specialized;
-using eDocStation.WebServices.eDoc365;
 
 namespace VeldeRen
 {
@@ -375,7 +371,7 @@ namespace VeldeRen
         {
             CloseDocProperties();
             CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.CurrentScanType = ScanProcessType.scPage;
+            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptAddPage;
             CurrentScanDefinition.VisibleMode = true;
             timerScanLauncher.Enabled = true;
         }
@@ -402,7 +398,7 @@ namespace VeldeRen
                             return;
                     }
                 CurrentScanDefinition.ResetDefinitions();
-                CurrentScanDefinition.CurrentScanType = ScanProcessType.scFile;
+                CurrentScanDefinition.CurrentScanType = ScanProcessType.sptNew;
                 CurrentScanDefinition.AutoSaveAfterScan = true;
                 CurrentScanDefinition.VisibleMode = true;
                 timerScanLauncher.Enabled = true;
@@ -499,15 +495,15 @@ namespace VeldeRen
 
             // Saving the original file turns OCR off; any other mode forces OCR on and locks the
             // checkbox so the user cannot turn it off.
-            if (fsMode == FileSaveMode.saveOriginalFile)
+            if (fsMode == FileSaveMode.fsImages)
                 globalSettings.RunOCR = false;
-            if (fsMode != FileSaveMode.saveOriginalFile)
+            if (fsMode != FileSaveMode.fsImages)
             {
                 globalSettings.RunOCR = true;
                 ribcbOCR5.Checked = true;
                 ribcbOCR5.Enabled = false;
             }
-            CurrentScanDefinition.Launcher = ProcessLaunchMode.lmExternal;
+            CurrentScanDefinition.Launcher = ProcessLaunchMode.pcExternal;
             CurrentScanDefinition.VisibleMode = visibleMode;
             ExternalCallDefinitions ec = new ExternalCallDefinitions();
             CurrentScanDefinition.ExternalCall = ec;
@@ -578,15 +574,15 @@ namespace VeldeRen
             switch (val)
             {
                 case "hidden":
-                    param = UIItemState.uisHidden;
+                    param = UIItemState.uiHidden;
                     break;
                 case "disabled":
-                    param = UIItemState.uisDisabled;
+                    param = UIItemState.uiDisabled;
                     break;
                 // Any value other than "hidden" or "disabled", including an empty one, leaves the
                 // item enabled.
                 default:
-                    param = UIItemState.uisEnabled;
+                    param = UIItemState.uiVisible;
                     break;
             }
         }
@@ -596,13 +592,13 @@ namespace VeldeRen
             switch (val)
             {
                 case "true":
-                    param = ActionItemState.aisChecked;
+                    param = ActionItemState.aiTrue;
                     break;
                 case "false":
-                    param = ActionItemState.aisUnChecked;
+                    param = ActionItemState.aiFalse;
                     break;
                 default:
-                    param = ActionItemState.aisUseDefault;
+                    param = ActionItemState.aiDefault;
                     break;
             }
         }
@@ -667,7 +663,7 @@ namespace VeldeRen
                     break;
             }
             CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.Launcher = ProcessLaunchMode.lmExternal;
+            CurrentScanDefinition.Launcher = ProcessLaunchMode.pcExternal;
             CurrentScanDefinition.VisibleMode = visibleMode;
             ExternalCallDefinitions ec = new ExternalCallDefinitions();
             CurrentScanDefinition.ExternalCall = ec;
@@ -703,13 +699,13 @@ namespace VeldeRen
                 switch(SPData.ColorScheme)
                 {
                     case "0":
-                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.scAuto;
+                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.Auto;
                         break;
                     case "1":
-                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.scColor;
+                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.Color;
                         break;
                     case "2":
-                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.scBlackWhite;
+                        globalSettings.ScanDriverSettings.ColorScheme = ScanColor.BlackWhite;
                         break;
                 }
                 if (!String.IsNullOrEmpty(SPData.DisplayScanSettings))
@@ -717,9 +713,9 @@ namespace VeldeRen
                 if (!String.IsNullOrEmpty(SPData.Protocol))
                 {
                     if (SPData.Protocol.ToUpper() == "WIA")
-                        globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.scWiaProtocol;
+                        globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.spWIA;
                     else if (SPData.Protocol.ToUpper() == "TWAIN")
-                        globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.scTwainProtocol;
+                        globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.spTWAIN;
                 }
                 if (!String.IsNullOrEmpty(SPData.Duplex))
                 {

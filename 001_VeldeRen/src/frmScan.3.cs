@@ -6,17 +6,13 @@ using System.Xml;
 using System.IO.Compression;
 using System.Windows.Forms;
 using NTwain;
-using NTwain.Values;
 using LorlevoPDFOCRZ;
-using PDFRENDERZLIB;
 using System.Collections.Generic;
 using CRMAnnotation;
 using eDocDefinitions;
-using Lorlevo;
 using LorlevoWIAHelper;
 using CRMSPSHelper;
 using LorlevoServerUtilities;
-using onMRZClient;
 namespace VeldeRen
 {
 	public partial class frmScan : System.Windows.Forms.Form
@@ -672,7 +668,7 @@ namespace VeldeRen
 			frmDocProperties.OnAddPropertyZone += frmDocProperties_OnAddPropertyZone;
 			frmDocProperties.OnDeletePropertyZone += frmDocProperties_OnDeletePropertyZone;
 			frmDocProperties.OnProperiesFormClosing += frmDocProperties_OnProperiesFormClosing;
-			frmDocProperties.TrialVersion = (globalSettings.Product.LicenseType == LorlevoLicType.Trial);
+			frmDocProperties.TrialVersion = (globalSettings.Product.LicenseType == LorlevoLicType.wltTrial);
 			frmDocProperties.WaitVisible = true;
 			frmDocProperties.Show();
             SetDocPropertiesPosition();
@@ -706,7 +702,7 @@ namespace VeldeRen
                     
                     docFields = cRMHelper.GetOCRFields(entityName, globalSettings.SettingsPath);
 					break;
-				case ZonalPropertiesSource.SharePoint:
+				case ZonalPropertiesSource.zpSharePoint:
 					// With no SharePoint data, docFields stays null and the method returns,
 					// leaving the side window open in its waiting state.
 					if (SPData != null)
@@ -760,7 +756,7 @@ namespace VeldeRen
                     
                     // Trial licenses skip numeric and date fields and stop after two properties
                     // have been added.
-                    if (globalSettings.Product.LicenseType == LorlevoLicType.Trial)
+                    if (globalSettings.Product.LicenseType == LorlevoLicType.wltTrial)
                     {
                         if (f.SelectSingleNode("TYPE").InnerText == "NUM")
                             continue;
@@ -777,7 +773,7 @@ namespace VeldeRen
                     iMaxProperties += 1;
                     
                     if (
-                        (globalSettings.Product.LicenseType == LorlevoLicType.Trial) && (iMaxProperties == 2)
+                        (globalSettings.Product.LicenseType == LorlevoLicType.wltTrial) && (iMaxProperties == 2)
                     )
                         break;
 				}

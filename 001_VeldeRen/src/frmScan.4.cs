@@ -12,7 +12,6 @@ using System.Xml;
 using LorlevoPDFOCRZ;
 using LorlevoServerUtilities;
 using eDocDefinitions;
-using onMRZ;
 namespace VeldeRen
 {    
     public partial class frmScan : Form
@@ -91,13 +90,13 @@ namespace VeldeRen
                 xnd = xmlDoc.CreateElement("ZONESTATE");
                 switch (ocr.ZoneState)
                 {
-                    case eDocDefinitions.ZoneStateEnum.zsStandard:
+                    case eDocDefinitions.ZoneStateEnum.ZoneStateNormal:
                         xnd.InnerText = "FIELD";
                         break;
-                    case eDocDefinitions.ZoneStateEnum.zsMixed:
+                    case eDocDefinitions.ZoneStateEnum.ZoneStateMixed:
                         xnd.InnerText = "MIXED";
                         break;
-                    case eDocDefinitions.ZoneStateEnum.zsAnchorText:
+                    case eDocDefinitions.ZoneStateEnum.ZoneStateAnchor:
                         xnd.InnerText = "ANCHOR";
                         break;
                 }
@@ -105,8 +104,8 @@ namespace VeldeRen
 
                 // Anchor text and offsets are written only for anchor and mixed zones; plain field
                 // zones carry only the rectangle and word zone.
-                if ((ocr.ZoneState == eDocDefinitions.ZoneStateEnum.zsAnchorText) ||
-                    (ocr.ZoneState == eDocDefinitions.ZoneStateEnum.zsMixed))
+                if ((ocr.ZoneState == eDocDefinitions.ZoneStateEnum.ZoneStateAnchor) ||
+                    (ocr.ZoneState == eDocDefinitions.ZoneStateEnum.ZoneStateMixed))
                 {
                     xnd = xmlDoc.CreateElement("ANCHOR_TEXT");
                     xnd.InnerText = anchorData.FullSentence;
@@ -352,7 +351,7 @@ namespace VeldeRen
             ribBtnOCRExpandProperties5.Enabled = false;
             frmDocProperties.WaitVisible = true;
             Application.DoEvents();
-            if (this.PropertiesSource == ZonalPropertiesSource.SharePoint)
+            if (this.PropertiesSource == ZonalPropertiesSource.zpSharePoint)
             {
                 if (SPData != null)
                 {
@@ -396,7 +395,7 @@ namespace VeldeRen
                         internalNames.Add(innerPropName);
                         if (frmDocProperties.GetPropertyByInternalName(innerPropName) == null)
                         {
-                            frmDocProperties.AddProperty(n.SelectSingleNode("TITLE").InnerText, innerPropName, propType, eDocDefinitions.ZoneStateEnum.zsStandard);
+                            frmDocProperties.AddProperty(n.SelectSingleNode("TITLE").InnerText, innerPropName, propType, eDocDefinitions.ZoneStateEnum.ZoneStateNormal);
                             iPropsAdded++;
                         }
                         if (globalSettings.Product.LicenseType == LorlevoLicType.wltTrial && iPropsAdded == 2)
@@ -408,7 +407,7 @@ namespace VeldeRen
                     // zones are exempt because they are not library fields.
                     List<PropertyControl> pcList = frmDocProperties.GetAllProperties();
                     foreach (PropertyControl pc in pcList)
-                        if (pc.ZoneState != ZoneStateEnum.zsAnchorText)
+                        if (pc.ZoneState != ZoneStateEnum.ZoneStateAnchor)
                             if (!internalNames.Contains(pc.PropertyInternalName)) pc.SetInvalidPropertyState();
 
                 }
@@ -427,7 +426,7 @@ namespace VeldeRen
             }
             // A new GUID in the internal name keeps each anchor distinct, since all anchors share
             // the display name ANCHOR.
-            PropertyControl pc = frmDocProperties.AddProperty("ANCHOR", "anchor_" + Guid.NewGuid().ToString(), PropertyType.ptString, ZoneStateEnum.zsAnchorText);
+            PropertyControl pc = frmDocProperties.AddProperty("ANCHOR", "anchor_" + Guid.NewGuid().ToString(), PropertyType.ptString, ZoneStateEnum.ZoneStateAnchor);
             pc.ButtonMode = false;
             Application.DoEvents();
             AddOCRZone(-1, -1, pc);
@@ -485,7 +484,7 @@ namespace VeldeRen
                 return 0;
             }
 
-            if (CurrentScanDefinition.ExternalCall.SaveFileFormat == FileSaveFormat.PDF)
+            if (CurrentScanDefinition.ExternalCall.SaveFileFormat == FileSaveFormat.ffPDF)
             {
                 ShowProgressPanel();
                 Application.DoEvents();
@@ -588,8 +587,8 @@ namespace VeldeRen
                         // both modes on, page 1 yields name_0 and name_1, and page 2 yields name_2
                         // and name_3; names never collide across pages.
                         string origFileName = externalPath + "_" + j.ToString();
-                        if (CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsmOriginalFile ||
-                            CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsmBothOriginalAndOCR)
+                        if (CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsImages ||
+                            CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsTextImages)
                         {
                             try
                             {
@@ -606,22 +605,22 @@ namespace VeldeRen
                         }
                         string ocrFileName = externalPath + "_" + j.ToString();
                         string ext = "";
-                        if (CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsmBothOriginalAndOCR ||
-                            CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsmOCRDataOnly)
+                        if (CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsTextImages ||
+                            CurrentScanDefinition.ExternalCall.SaveFileMode == eDocDefinitions.FileSaveMode.fsTextOnly)
                         {
                             try
                             {
                                 switch (CurrentScanDefinition.ExternalCall.SaveFileFormat)
                                 {
-                                    case FileSaveFormat.RTF:
+                                    case FileSaveFormat.ffRTF:
                                         ext = ".rtf";
                                         CreateRTFFileFromPage(po, ocrFileName + ext);
                                         break;
-                                    case FileSaveFormat.Text:
+                                    case FileSaveFormat.ffText:
                                         ext = ".txt";
                                         CreateTextFileFromPage(po, ocrFileName + ext);
                                         break;
-                                    case FileSaveFormat.Position:
+                                    case FileSaveFormat.ffPositions:
                                         ext = ".pos";
                                         CreatePositionFileFromPage(po, ocrFileName + ".pos");
                                         break;
@@ -757,7 +756,7 @@ namespace VeldeRen
             // The launch mode is switched to a separate process only while saving, and the finally
             // block restores it even if the save throws.
             eDocDefinitions.ProcessLaunchMode lm = CurrentScanDefinition.Launcher;
-            CurrentScanDefinition.Launcher = eDocDefinitions.ProcessLaunchMode.plmSeparateProcess;
+            CurrentScanDefinition.Launcher = eDocDefinitions.ProcessLaunchMode.pcStandAlone;
             try
             {
                 eDocDefinitions.SharePointAuthenticationOptions authOptions = CreateSharePointAuthenticationOptions(SPData.SiteURL);

@@ -15,7 +15,6 @@ using System.Diagnostics;
 using System.Collections;
 
 using NTwain;
-using NTwain.Values;
 
 using LorlevoWIAHelper;
 
@@ -25,16 +24,12 @@ using System.Net.Http;
 using Configuration = System.Configuration.Configuration;
 
 using System.Net.Http.Headers;
-using Newtonsoft.Json;
 
 using System.Security.Cryptography;
-using CredentialsHelper;
-using Lorlevo_RestAPI;
 using eDocDefinitions;
 using System.Reflection;
 using Microsoft.Web.WebView2.WinForms;
 using Microsoft.Web.WebView2.Core;
-using LockbitFileHandler;
 
 namespace VeldeRen
 {

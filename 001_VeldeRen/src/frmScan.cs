@@ -8,9 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using eDocDefinitions;
 using CRMSPSHelper;
-using AutoUpload;
 using LorlevoPDFOCRZ;
-using onMRZ;
 
 
 namespace VeldeRen
@@ -89,7 +87,7 @@ namespace VeldeRen
 
                     try
                     {
-                        pageManager.AddPagesFromImage(p, false, ProcessSource.etILoad, false);
+                        pageManager.AddPagesFromImage(p, false, ProcessSource.poFile, false);
                     }
                     catch (Exception)
                     {
@@ -238,7 +236,7 @@ namespace VeldeRen
             {
                 SPData = spdefs;
 
-                CurrentScanDefinition.Launcher = eDocDefinitions.ProcessLaunchMode.etImmediately;
+                CurrentScanDefinition.Launcher = eDocDefinitions.ProcessLaunchMode.pcExternal;
                 CurrentScanDefinition.VisibleMode = false;
                 CurrentScanDefinition.CloseAfterScan = true;
 
@@ -336,7 +334,7 @@ namespace VeldeRen
                         Application.DoEvents();
                         try
                         {
-                            pageManager.AddPagesFromImage(p, false, ProcessSource.etILoad, false);
+                            pageManager.AddPagesFromImage(p, false, ProcessSource.poFile, false);
 
                         }
                         catch (Exception)
@@ -540,7 +538,7 @@ namespace VeldeRen
         private void InsertDraggedFiles(string[] filesPathes)
         {
             CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.CurrentScanType = ScanProcessType.etSource;
+            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptAddPage;
             CurrentScanDefinition.VisibleMode = true;
             int posPage = GetPageFromPoint(currentDragPoint.X, currentDragPoint.Y);
             if (posPage < 0)
@@ -568,7 +566,7 @@ namespace VeldeRen
                         {
                             try
                             {
-                                int pCount = pageManager.AddPagesFromImage(p, false, ProcessSource.etILoad, InsertedPagesFrom, false);
+                                int pCount = pageManager.AddPagesFromImage(p, false, ProcessSource.poFile, InsertedPagesFrom, false);
                                 InsertedPagesFrom += pCount;
                             }
                             catch
@@ -619,7 +617,7 @@ namespace VeldeRen
         private void LoadPane2DroppedFiles(string[] filePathes)
         {
             CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.CurrentScanType = ScanProcessType.etSource;
+            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptAddPage;
             CurrentScanDefinition.VisibleMode = true;
             LoadPagesFromFiles(filePathes);
         }
@@ -759,7 +757,7 @@ namespace VeldeRen
             {
                 currentProgressLabel = lngBarcodeRecognition.Text;
                 string sPropitem = "";
-                if (globalSettings.BarcodeValueAction == BarcodeAction.baPutToProperty) sPropitem = globalSettings.BarcodeSharePointProperty;
+                if (globalSettings.BarcodeValueAction == BarcodeAction.baSaveToSharePoint) sPropitem = globalSettings.BarcodeSharePointProperty;
                 pageManager.DetectBarcode(globalSettings.BarcodeZones, bSelectedPagesOnly, sPropitem);
             }
 
@@ -929,7 +927,7 @@ namespace VeldeRen
                     // set, and only if it already holds pages and the separator is not the last
                     // page. Two separators in a row, or a trailing separator, do not create an
                     // empty document. Pages 1, S, 2, S give [1] and [2].
-                    if (p.Separator == SeparatorState.ssDefinedAsSeparator)
+                    if (p.Separator == SeparatorState.ssSeparator)
                     {
                         if (l.Count > 0 && i != pages.Count - 1)
                         {

@@ -195,7 +195,7 @@ public class frmZoneTemplates : Form
             }
 
             // Server OCR templates
-            if (PropertiesSource == ZonalPropertiesSource.Web && SPData != null)
+            if (PropertiesSource == ZonalPropertiesSource.zpSharePoint && SPData != null)
             {
                   SPSHelper helper = new SPSHelper();
                   List<ZoneOCRTemplates> templates = new List<ZoneOCRTemplates>();

@@ -41,7 +41,7 @@ namespace eDocDefinitions
 
     public enum PropertyDestination { pdCommon, pdSharePoint, pdCRM }
 
-    public enum InvoiceTicketType { etUnknown, etInvoice, etTicket }
+    public enum InvoiceTicketType { None, Invoice, Ticket }
 
     /// <summary>
     /// aiDefault is a third state beside true and false, so an unset item can be told apart from an
@@ -58,9 +58,9 @@ namespace eDocDefinitions
 
     public enum ZoneTemplateSource { scUser, scLibrary, scSite }
 
-    public enum ZoneStateEnum { zcField, zcAnchor, zcMixed }
+    public enum ZoneStateEnum { ZoneStateNormal, ZoneStateAnchor, ZoneStateMixed }
 
-    public enum SeparatorState { ssUndefined, ssRegularPage, ssSeparator }
+    public enum SeparatorState { ssUndefined, ssRegularPage, ssSeparator, CoverPage }
 
     public enum ScanSource { ssFlatbed, ssFeeder }
 
@@ -68,7 +68,7 @@ namespace eDocDefinitions
     /// The values are powers of two, so they can be combined as bit flags, for example Color | Gray
     /// gives 3.
     /// </summary>
-    public enum ScanColor { Color = 1, Gray = 2, BlackWhite = 4 }
+    public enum ScanColor { Auto = 0, Color = 1, Gray = 2, BlackWhite = 4 }
 
     public enum ScanProcessType { sptNew, sptAddPage }
 

@@ -18,7 +18,7 @@ namespace eDocDefinitions
         /// <summary>
         /// Defaults to etUnknown until a type is assigned.
         /// </summary>
-        private InvoiceTicketType mType = InvoiceTicketType.etUnknown;
+        private InvoiceTicketType mType = InvoiceTicketType.None;
 
 
         public string InvoiceTicketNumber { get; set; }

@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+
+namespace VeldeRen
+{
+  /// <summary>
+  /// The settings dialog over the program's settings. Declared for a later issue.
+  /// </summary>
+  public class FormSettings : Form
+  {
+    private csSettings mSettings;
+
+    public FormSettings(csSettings settings)
+    {
+      mSettings = settings;
+      Text = "Settings";
+    }
+
+    public bool ShowCRMDiscoveryOnLoad { get; set; }
+  }
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using eDocDefinitions;
+
+namespace VeldeRen
+{
+    public partial class frmScan : Form
+    {
+        #region Fields
+        public csSettings globalSettings;
+        private PageManager pageManager;
+        private ScanDefinition CurrentScanDefinition;
+        private CRMData CRMSourceData;
+        private bool InvoiceRecognitionMode;
+        private ZonalPropertiesSource PropertiesSource = ZonalPropertiesSource.zpNone;
+        private TabPage tabKeyEnergy;
+        public SharePointData SPData;
+        private frmProperties frmDocProperties;
+        private frmWaitOCR frmOCR;
+        private string currentProgressLabel = "";
+        private bool ExternalModalCall;
+        private Action<string[]> sourcePDFConvertedAction;
+        private int iNotRecognizedInvoices;
+        private Point currentDragPoint;
+        private string CurrentQuiteFile;
+        private bool subscriptionRestrictionMessageShown;
+        private UILanguage lastLang;
+        private int iBringCounter;
+        private bool bUnsavedPages;
+        #endregion
+
+        /// <summary>
+        /// Settings, scan definition and page manager are made here, not in Load: the external
+        /// calls (ExternalScan, QuiteUploadToSP, ...) use them on a form that is not shown yet.
+        /// </summary>
+        public frmScan()
+        {
+            InitializeComponent();
+            globalSettings = csSettings.LoadSettings();
+            lastLang = globalSettings.CurrentLanguage;
+            CurrentScanDefinition = new ScanDefinition();
+            pageManager = new PageManager(globalSettings, panelPreview, mainPicture, mn0);
+            pageManager.OnPageChanged += pageManager_OnPageChanged;
+            pageManager.OnProgress += pageManager_OnProgress;
+        }
+
+        [DllImport("user32")]
+        private static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        private void frmScan_Load(object sender, EventArgs e)
+        {
+            // The zones tab is only shown while barcode zones are being defined.
+            DisplayTab(tabZones5, false);
+            if (globalSettings.CurrentLanguage != UILanguage.lngDefault)
+                SetUILanguage();
+            FillSettings();
+            pageManager_OnPageChanged(null, null);
+        }
+
+        #region Pages
+        private void pageManager_OnPageChanged(object sender, EventArgs e)
+        {
+            if (pageManager.SelectedPage >= 0)
+            {
+                lbPageNum.Text = lngPage.Text + " " + (pageManager.SelectedPage + 1) + " " + lngOf.Text + " " + pageManager.PagesCount;
+                Zoom(Convert.ToDouble(ribudZoom5.Value));
+            }
+            else
+                lbPageNum.Text = "";
+            SetButtonsState();
+        }
+
+        private void pageManager_OnProgress(object sender, int progressValue, int totalValue)
+        {
+            DisplayProgress(progressValue, totalValue);
+        }
+
+        /// <summary>
+        /// Shows the current step (currentProgressLabel, with {0} and {1} for the step and the total)
+        /// in the wait panel.
+        /// </summary>
+        private void DisplayProgress(int cur, int total)
+        {
+            try
+            {
+                lbSaveStatus.Text = string.Format(currentProgressLabel, cur, total);
+            }
+            catch (FormatException)
+            {
+                lbSaveStatus.Text = currentProgressLabel;
+            }
+            Application.DoEvents();
+        }
+
+        private void CloseDocProperties()
+        {
+            if (frmDocProperties != null)
+            {
+                frmDocProperties.Close();
+                frmDocProperties = null;
+            }
+        }
+
+        private void ribBtnOpen_Click(object sender, EventArgs e)
+        {
+            CloseDocProperties();
+            if (dlgOpenFile.ShowDialog() != DialogResult.OK) return;
+            ExternalLoadFiles(dlgOpenFile.FileNames);
+        }
+
+        /// <summary>
+        /// Loads the files as pages; PDF files go through the PDF conversion first.
+        /// </summary>
+        private void ExternalLoadFiles(string[] filePathes)
+        {
+            foreach (string p in filePathes)
+            {
+                if (Path.GetExtension(p).ToLower() == ".pdf")
+                {
+                    sourcePDFConvertedAction = new Action<string[]>(LoadPane2DroppedFiles);
+                    LoadPdfFiles(filePathes);
+                    return;
+                }
+            }
+            LoadPane2DroppedFiles(filePathes);
+        }
+
+        // Waits for the page jobs: PDF pages to images, then sourcePDFConvertedAction.
+        private void LoadPdfFiles(string[] filePathes)
+        {
+        }
+
+        private string GetDateTimeStringForFileName()
+        {
+            return DateTime.Now.ToString("yyyyMMdd_HHmmss");
+        }
+        #endregion
+
+        #region Scan and save (their own issues)
+        private void ribBtnScan_Click(object sender, EventArgs e)
+        {
+            CloseDocProperties();
+            CurrentScanDefinition.ResetDefinitions();
+            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptNew;
+            CurrentScanDefinition.VisibleMode = true;
+            timerScanLauncher.Enabled = true;
+        }
+
+        private void timerScanLauncher_Tick(object sender, EventArgs e)
+        {
+            // Runs the scan once per start of the timer.
+            timerScanLauncher.Enabled = false;
+            Scan();
+            if (CurrentScanDefinition.AutoSaveAfterScan)
+                Save(false, globalSettings.QuickScanPerPage);
+        }
+
+        private void Scan()
+        {
+        }
+
+        private void Save(bool selectedOnly, bool separate)
+        {
+        }
+
+        private void SaveToFileSystem(bool selectedOnly, bool separate, string fileName)
+        {
+        }
+
+        private void LoadActions()
+        {
+        }
+        #endregion
+
+        #region SharePoint (its own issue)
+        private SharePointAuthenticationOptions CreateSharePointAuthenticationOptions(string siteUrl)
+        {
+            return globalSettings.CreateSharePointAuthenticationOptions(IsSharePointOnlineUrl(siteUrl));
+        }
+
+        private bool IsSharePointOnlineUrl(string siteUrl)
+        {
+            Uri uri;
+            if (!Uri.TryCreate(siteUrl, UriKind.Absolute, out uri))
+                return false;
+
+            string host = uri.Host.ToLowerInvariant();
+            return host.EndsWith(".sharepoint.com") ||
+                   host.EndsWith(".sharepoint-df.com") ||
+                   host.Contains(".sharepoint.");
+        }
+
+        private void ManualSaveToSP(bool selectedOnly, bool separate, string fileName, List<ExternalProperty> properties)
+        {
+        }
+
+        private void QuickScanSaveToSP()
+        {
+        }
+
+        private void btnCustomSP_Click(object sender, EventArgs e)
+        {
+        }
+        #endregion
+
+        #region Invoices, tickets and PridaVan (their own issue)
+        private void btnInvTicketsCombineSave_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void btnPridaVanCombineAndSave_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void btnPridaVanRecognize_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void btnSavePridaVanValue_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void btnZoneRecognitionInvoices_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void btnZoneRecognition_Click(object sender, EventArgs e)
+        {
+        }
+
+        private void cbInvoiceUseDigitsRecognition_CheckStateChanged(object sender, EventArgs e)
+        {
+        }
+        #endregion
+    }
+}
