@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using NTwain;
 using LorlevoPDFOCRZ;
 using System.Collections.Generic;
-using CRMAnnotation;
 using eDocDefinitions;
 using LorlevoWIAHelper;
 using CRMSPSHelper;
