@@ -77,8 +77,8 @@ namespace BraraTra
             try
             {
                 string path = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-                path = path.Substring(8).Replace("/", @"\");
-                path = path.Substring(0, path.LastIndexOf(@"\"));
+                path = new Uri(path).LocalPath;
+                path = System.IO.Path.GetDirectoryName(path);
 
                 if (System.IO.File.Exists(path + "\\log.txt"))
                 {
@@ -152,8 +152,8 @@ namespace BraraTra
             string res = "OK";
 
             string path = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-            path = path.Substring(8).Replace("/", @"\");
-            path = path.Substring(0, path.LastIndexOf(@"\")) + "\\CRMAnnotationCreator.dll";
+            path = new Uri(path).LocalPath;
+            path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), "CRMAnnotationCreator.dll");
 
             if (!System.IO.File.Exists(path))
                 return "Cannot find CRMAnnotationCreator.dll";
@@ -318,8 +318,8 @@ namespace BraraTra
                 try
                 {
                     string path = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-                    path = path.Substring(8).Replace("/", @"\");
-                    path = path.Substring(0, path.LastIndexOf(@"\")) + "\\CRMAnnotationCreator.dll";
+                    path = new Uri(path).LocalPath;
+                    path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), "CRMAnnotationCreator.dll");
 
                     if (!System.IO.File.Exists(path))
                         return "Cannot find CRMAnnotationCreator.dll";
@@ -373,8 +373,8 @@ namespace BraraTra
                     ExternalPropertiesCollection entProps = this.NormalizeCRMEntityProperties(resFiles);
 
                     string path = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-                    path = path.Substring(8).Replace("/", @"\");
-                    path = path.Substring(0, path.LastIndexOf(@"\")) + "\\CRMAnnotationCreator.dll";
+                    path = new Uri(path).LocalPath;
+                    path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path), "CRMAnnotationCreator.dll");
 
                     if (!System.IO.File.Exists(path))
                         return "Cannot find CRMAnnotationCreator.dll";
