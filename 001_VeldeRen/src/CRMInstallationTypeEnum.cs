@@ -4,6 +4,7 @@ namespace VeldeRen
 {
     OnPremises,
     Custom,
+    SPLA,
 }
 
 }

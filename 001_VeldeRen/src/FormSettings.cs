@@ -5,7 +5,7 @@ namespace VeldeRen
   /// <summary>
   /// The settings dialog over the program's settings. Declared for a later issue.
   /// </summary>
-  public class FormSettings : Form
+  public partial class FormSettings : Form
   {
     private csSettings mSettings;
 
@@ -13,6 +13,7 @@ namespace VeldeRen
     {
       mSettings = settings;
       Text = "Settings";
+      InitializeCRMDiscovery();
     }
 
     public bool ShowCRMDiscoveryOnLoad { get; set; }

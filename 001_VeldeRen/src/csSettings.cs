@@ -59,6 +59,8 @@ namespace VeldeRen
     public Rectangle TicketsRecognitionRegion;
 
     public bool UseFormsAuthentication;
+    public CRMInstallationTypeEnum CRMType = CRMInstallationTypeEnum.OnPremises;
+    public string CRMDiscoURL = "";
     public SharePointOnlineAuthenticationMode SharePointOnlineMode = SharePointOnlineAuthenticationMode.Modern;
     public string SharePointOnlineTenantId = "";
     public string SharePointOnlineClientId = "";

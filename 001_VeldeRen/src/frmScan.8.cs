@@ -14,9 +14,9 @@ namespace VeldeRen
         public csSettings globalSettings;
         private PageManager pageManager;
         private ScanDefinition CurrentScanDefinition;
-        private CRMData CRMSourceData;
+        public CRMData CRMSourceData;
         private bool InvoiceRecognitionMode;
-        private ZonalPropertiesSource PropertiesSource = ZonalPropertiesSource.zpNone;
+        public ZonalPropertiesSource PropertiesSource = ZonalPropertiesSource.zpNone;
         private TabPage tabKeyEnergy;
         public SharePointData SPData;
         private frmProperties frmDocProperties;

@@ -6,5 +6,5 @@ namespace eDocDefinitions
     /// <b>ffRTF</b> - Изваждане за разширен текст;<br/>
     /// <b>ffPDF</b> - Изваждане за PDF файл.
     /// </summary>
-    public enum FileSaveFormat { ffText, ffRTF, ffPDF, ffPositions }
+    public enum FileSaveFormat { ffText, ffRTF, ffPDF, ffPositions, ffTIF }
 }

@@ -172,7 +172,7 @@ namespace BraraTra
                 crmData.orgName = orgName;
                 frm.CRMSourceData = crmData;
 
-                frm.PropertiesSource = ZonalPropertiesSource.CRM;
+                frm.PropertiesSource = ZonalPropertiesSource.zpCRM;
 
                 bool multi = (type == "R");
                 List<ResultDocument> resFiles = frm.ExternalScan(multi, false, true, "CRM", null, null);
@@ -271,11 +271,11 @@ namespace BraraTra
                 FileSaveMode fsm;
                 switch (resultType.ToLower())
                 {
-                    case "text": fsm = FileSaveMode.TextOnly;
+                    case "text": fsm = FileSaveMode.fsTextOnly;
                         break;
-                    case "textimages": fsm = FileSaveMode.TextAndImages;
+                    case "textimages": fsm = FileSaveMode.fsTextImages;
                         break;
-                    default: fsm = FileSaveMode.ImagesOnly;
+                    default: fsm = FileSaveMode.fsImages;
                         break;
                 }
 
@@ -283,16 +283,16 @@ namespace BraraTra
                 switch (resultFormat.ToLower())
                 {
                     case "rtf":
-                        fsf = FileSaveFormat.RTF;
+                        fsf = FileSaveFormat.ffRTF;
                         break;
                     case "positions":
-                        fsf = FileSaveFormat.Positions;
+                        fsf = FileSaveFormat.ffPositions;
                         break;
                     case "pdf":
-                        fsf = FileSaveFormat.PDF;
+                        fsf = FileSaveFormat.ffPDF;
                         break;
                     default:
-                        fsf = FileSaveFormat.TIF;
+                        fsf = FileSaveFormat.ffTIF;
                         break;
                 }
 
@@ -401,12 +401,12 @@ namespace BraraTra
             {
                 foreach (ExternalProperty rdProp in rd.PropertiesCollection.Properties)
                 {
-                    if (rdProp.Destination == PropertyDestination.CRM ||
-                        rdProp.Destination == PropertyDestination.None)
+                    if (rdProp.Destination == PropertyDestination.pdCRM ||
+                        rdProp.Destination == PropertyDestination.pdCommon)
                     {
                         if (!string.IsNullOrEmpty(rdProp.Value))
                         {
-                            if (rdProp.Destination == PropertyDestination.None && string.IsNullOrEmpty(rdProp.InnerName))
+                            if (rdProp.Destination == PropertyDestination.pdCommon && string.IsNullOrEmpty(rdProp.InnerName))
                                 rdProp.InnerName = rdProp.Name;
 
                             bool foundMatch = false;
@@ -457,7 +457,7 @@ namespace BraraTra
                 crmData.entityURL = crmEntityURL;
                 frm.CRMSourceData = crmData;
 
-                frm.PropertiesSource = ZonalPropertiesSource.CRM;
+                frm.PropertiesSource = ZonalPropertiesSource.zpCRM;
 
                 bool multi = (type == "R");
                 resFiles = frm.ExternalScan(multi, false, true, "CRM", null, null);
@@ -467,9 +467,9 @@ namespace BraraTra
                 foreach (ResultDocument resFile in resFiles)
                 {
                     ExternalProperty crmURL = new ExternalProperty();
-                    crmURL.Destination = PropertyDestination.SharePoint;
+                    crmURL.Destination = PropertyDestination.pdSharePoint;
                     crmURL.Name = "CRM";
-                    crmURL.PropType = PropertyType.URL;
+                    crmURL.PropType = PropertyType.ptURL;
                     crmURL.URLDescription = "CRM";
                     crmURL.Value = crmEntityURL;
                     resFile.PropertiesCollection.Properties.Add(crmURL);
@@ -541,7 +541,7 @@ namespace BraraTra
 
                 frm.SPData = spData;
 
-                frm.PropertiesSource = ZonalPropertiesSource.SharePoint;
+                frm.PropertiesSource = ZonalPropertiesSource.zpSharePoint;
 
                 bool multi = (spData.ScanType == "R");
                 string RFileName = null;
@@ -563,29 +563,29 @@ namespace BraraTra
                             string pType = propName.Substring(0, 1);
 
                             ExternalProperty rdProperty = new ExternalProperty();
-                            rdProperty.Destination = PropertyDestination.SharePoint;
+                            rdProperty.Destination = PropertyDestination.pdSharePoint;
                             rdProperty.Name = pName;
                             rdProperty.Value = spData.externalProperties[propName];
 
                             switch (pType)
                             {
                                 case "s":
-                                    rdProperty.PropType = PropertyType.Text;
+                                    rdProperty.PropType = PropertyType.ptString;
                                     break;
                                 case "u":
-                                    rdProperty.PropType = PropertyType.URL;
+                                    rdProperty.PropType = PropertyType.ptURL;
                                     break;
                                 case "n":
-                                    rdProperty.PropType = PropertyType.Numeric;
+                                    rdProperty.PropType = PropertyType.ptNumber;
                                     break;
                                 case "d":
-                                    rdProperty.PropType = PropertyType.Date;
+                                    rdProperty.PropType = PropertyType.ptDate;
                                     break;
                                 case "l":
-                                    rdProperty.PropType = PropertyType.Lookup;
+                                    rdProperty.PropType = PropertyType.ptLookup;
                                     break;
                                 case "c":
-                                    rdProperty.PropType = PropertyType.Choice;
+                                    rdProperty.PropType = PropertyType.ptChoice;
                                     break;
                             }
 

@@ -50,5 +50,19 @@ namespace CRMSPSHelper
             }
             return doc;
         }
+
+        /// <summary>
+        /// Fills the CRM plug-in's credentials with the ones saved for SharePoint; nothing is filled
+        /// when none are saved.
+        /// </summary>
+        public void FillCRMCredentials(CRMAnnotationBase.CRMAuthData udata)
+        {
+            UserCredentials usrcred = new UserCredentialsManager("CRMSPSHelper").LoadUserCredentials();
+            if (usrcred == null)
+                return;
+            udata.UserName = usrcred.UserName;
+            udata.Password = usrcred.Password;
+            udata.Domain = usrcred.Domain;
+        }
     }
 }
