@@ -45,7 +45,16 @@ namespace ScanComHost
                     values[i] = pars[i].HasDefaultValue ? pars[i].DefaultValue : null;
             }
 
-            object result = method.Invoke(scanCom, values);
+            object result;
+            try
+            {
+                result = method.Invoke(scanCom, values);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Console.WriteLine("Error: " + ex.InnerException.Message);
+                return 1;
+            }
             Console.WriteLine("Result: " + Describe(method.ReturnType == typeof(void) ? "(none)" : result));
             for (int i = 0; i < pars.Length; i++)
                 if (pars[i].ParameterType.IsByRef)
@@ -112,7 +121,7 @@ namespace ScanComHost
             if (value is SharePointData)
             {
                 SharePointData spData = (SharePointData)value;
-                return "SiteURL=" + spData.SiteURL + " ListId=" + spData.ListId + " FolderURL=" + spData.FolderURL + " FileName=" + spData.FileName;
+                return "SiteURL=" + spData.SiteURL + " ListId=" + spData.ListId + " FolderURL=" + spData.FolderURL + " FileName=" + spData.FileName + " Custom1=" + spData.Custom1;
             }
             if (value is IEnumerable && !(value is string))
             {

@@ -530,7 +530,7 @@ namespace BraraTra
                     prefix = "SP365";
             }
 
-            user = System.Security.Principal.WindowsIdentity.GetCurrent(false).Name;
+            user = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
 
             mainResult = "OK";
             try
