@@ -436,7 +436,7 @@ namespace VeldeRen
         {
           
             timerBringToFront.Enabled = false;
-            SetForegroundWindow(this.Handle);
+            Activate();
             // The window is brought to the front twice: the first tick re-arms the timer once, and
             // the counter stops any further ticks.
             if (iBringCounter == 0)

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BraraTra;
+using eDocDefinitions;
+using VeldeRen;
+using Xunit;
+
+namespace eDocStation.Tests
+{
+    /// <summary>
+    /// ScanCom's calls as its host makes them, against the SharePoint stand-in (SharePointFixture)
+    /// and the CRM stand-in (a store folder per test in EDOC_CRM_STORE). The licence reader refuses,
+    /// so the scanning calls end at frmScan's licence check; the settings are a fresh folder per test.
+    /// </summary>
+    public class ScanComTests : IClassFixture<SharePointFixture>, IDisposable
+    {
+        private readonly SharePointFixture sp;
+        private readonly string crmStore;
+        private readonly string config;
+        private readonly string oldConfig;
+        private static readonly Guid Account = Guid.NewGuid();
+
+        public ScanComTests(SharePointFixture fixture)
+        {
+            sp = fixture;
+            crmStore = NewFolder();
+            Environment.SetEnvironmentVariable("EDOC_CRM_STORE", crmStore);
+            Directory.CreateDirectory(Record("account", Account));
+            config = NewFolder();
+            oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
+        }
+
+        private static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "scancom-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        private string Record(string entity, Guid id)
+        {
+            return Path.Combine(crmStore, "org1", entity, id.ToString());
+        }
+
+        private string StoreFile(string library, string name, int id, string checkOut)
+        {
+            string path = Path.Combine(sp.Store, library, name);
+            File.WriteAllBytes(path, new byte[] { 1, 2, 3, (byte)id });
+            File.WriteAllText(Path.Combine(sp.Store, library, "_item." + name + ".xml"), "<Item Id=\"" + id + "\" CheckOutType=\"" + checkOut + "\"/>");
+            return path;
+        }
+
+        private void WriteSettings(string xml)
+        {
+            Directory.CreateDirectory(Path.Combine(config, "eDocStation"));
+            File.WriteAllText(Path.Combine(config, "eDocStation", csSettings.SettingsFileName), xml);
+        }
+
+        [Fact]
+        public void ScanToFilesEndsAtTheLicenceCheck()
+        {
+            string dir = NewFolder();
+            Assert.Equal("Trial period expired or invalid license", new ScanCom().ScanToFiles("Web", "0", dir, "out", "text", "pdf"));
+            Assert.Empty(Directory.GetFiles(dir));
+        }
+
+        [Fact]
+        public void ScanToSharePointWithTheRefusedLicenceLandsNothing()
+        {
+            string[] before = Directory.GetFiles(Path.Combine(sp.Store, "Shared Documents"));
+            ScanCom scanCom = new ScanCom();
+            Assert.Equal("OK", scanCom.ScanToSharePoint("S", sp.BaseUrl, "/Shared Documents", sp.DocumentsId.ToString()));
+            Assert.Equal(before, Directory.GetFiles(Path.Combine(sp.Store, "Shared Documents")));
+            Assert.Equal("0", scanCom.FilesWasCreated);
+        }
+
+        [Fact]
+        public void ScanToCRMAnnotationWritesTheRecordOrReportsAnUnknownOne()
+        {
+            Assert.Equal("OK", new ScanCom().ScanToCRMAnnotation("S", "http://crm.local/disco", "", "org1", "account", Account.ToString()));
+            // The licence check left no scanned documents: nothing attached, the properties written.
+            Assert.True(File.Exists(Path.Combine(Record("account", Account), "properties.txt")));
+            Assert.False(Directory.Exists(Path.Combine(Record("account", Account), "notes")));
+
+            Guid unknown = Guid.NewGuid();
+            Assert.Equal("The account with id " + unknown + " does not exist",
+                new ScanCom().ScanToCRMAnnotation("S", "http://crm.local/disco", "", "org1", "account", unknown.ToString()));
+        }
+
+        [Fact]
+        public void CRMCallsNeedThePlugInBesideScanCom()
+        {
+            string plugIn = Path.Combine(Path.GetDirectoryName(typeof(ScanCom).Assembly.Location), "CRMAnnotationCreator.dll");
+            File.Move(plugIn, plugIn + ".away");
+            try
+            {
+                Assert.Equal("Cannot find CRMAnnotationCreator.dll", new ScanCom().ScanToCRMAnnotation("S", "http://crm.local/disco", "", "org1", "account", Account.ToString()));
+                Assert.Equal("Cannot find CRMAnnotationCreator.dll", new ScanCom().ScanToCRM2016("S", "http://crm.local/disco", "", "org1", "account", Account.ToString(), "http://crm.local/a"));
+            }
+            finally
+            {
+                File.Move(plugIn + ".away", plugIn);
+            }
+        }
+
+        [Fact]
+        public void WithoutDiscoveryURLTheCRMCallsAnswerNODISCOVERYUnlessSPLASettingsGiveIt()
+        {
+            Assert.Equal("NODISCOVERY", new ScanCom().ScanToCRMAnnotation("S", "", "", "org1", "account", Account.ToString()));
+            Assert.Equal("NODISCOVERY", new ScanCom().ScanToCRM2016("S", "", "", "org1", "account", Account.ToString(), "http://crm.local/a"));
+
+            // SPLA: the discovery URL of the settings replaces the caller's.
+            WriteSettings("<Settings><CRMType>SPLA</CRMType><CRMDiscoURL>http://crm.local/disco</CRMDiscoURL></Settings>");
+            Assert.Equal("OK", new ScanCom().ScanToCRMAnnotation("S", "", "", "org1", "account", Account.ToString()));
+        }
+
+        [Fact]
+        public void ScanToCRM2016ScansToTheRecordsSharePointLocation()
+        {
+            File.WriteAllLines(Path.Combine(Record("account", Account), "sharepoint.txt"),
+                new[] { "WebURL=" + sp.BaseUrl, "FolderURL=/Shared Documents" });
+            Assert.Equal("OK", new ScanCom().ScanToCRM2016("S", "http://crm.local/disco", "", "org1", "account", Account.ToString(), "http://crm.local/a"));
+            Assert.True(File.Exists(Path.Combine(Record("account", Account), "properties.txt")));
+
+            // A record without a location: the plug-in's error comes back.
+            Guid other = Guid.NewGuid();
+            Directory.CreateDirectory(Record("contact", other));
+            Assert.Equal("No SharePoint location is set for the record " + other,
+                new ScanCom().ScanToCRM2016("S", "http://crm.local/disco", "", "org1", "contact", other.ToString(), "http://crm.local/c"));
+        }
+
+        [Fact]
+        public void ScanToCRMWithTheRefusedLicenceUploadsNoDocument()
+        {
+            List<ResultDocument> resFiles = null;
+            Assert.Equal("OK", new ScanCom().ScanToCRM("S", sp.BaseUrl, "/Shared Documents", "account", "http://crm.local/a", ref resFiles));
+            Assert.Empty(resFiles);
+        }
+
+        [Fact]
+        public void CheckInChecksInACheckedOutDocumentOnce()
+        {
+            StoreFile("Contracts", "signed.pdf", 301, "Online");
+            ScanCom scanCom = new ScanCom();
+            Assert.True(scanCom.CheckIn(sp.BaseUrl, "/Contracts/signed.pdf", false));
+            Assert.False(scanCom.CheckIn(sp.BaseUrl, "/Contracts/signed.pdf", false));
+        }
+
+        [Fact]
+        public void DownloadsFetchTheLibrarysDocuments()
+        {
+            string source = StoreFile("Shared Documents", "letter.pdf", 401, "None");
+            string dest = NewFolder();
+            List<SharePointData> all = new ScanCom().DownloadFilesFromSP(sp.BaseUrl, sp.DocumentsId, dest, new List<string> { ".pdf" });
+            Assert.Contains(Path.Combine(dest, "letter.pdf"), all.Select(d => d.Custom1));
+            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(Path.Combine(dest, "letter.pdf")));
+
+            string dest2 = NewFolder();
+            SharePointData one = new ScanCom().DownloadFilesFromSPById(sp.BaseUrl, sp.DocumentsId, dest2, new List<string> { ".pdf" }, 401);
+            Assert.Equal(Path.Combine(dest2, "letter.pdf"), one.Custom1);
+        }
+
+        [Fact]
+        public void AutoUploadToSPUploadsTheFile()
+        {
+            string file = Path.Combine(NewFolder(), "auto-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "report");
+            SharePointData spdefs = new SharePointData { ServerURL = sp.BaseUrl, SiteURL = sp.BaseUrl, FolderURL = "/Shared Documents", ListId = sp.DocumentsId.ToString() };
+            new ScanCom().AutoUploadToSP(file, spdefs);
+            Assert.Equal("report", File.ReadAllText(Path.Combine(sp.Store, "Shared Documents", Path.GetFileName(file))));
+        }
+
+        [Fact]
+        public void ShowCRMDiscoverySettingsSavesTheCRMTypeAndDiscoveryURL()
+        {
+            int answered = 0;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form frm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.DialogResult == DialogResult.None);
+                    if (frm is CRMDiscoveryForm)
+                    {
+                        answered++;
+                        frm.DialogResult = DialogResult.OK;
+                    }
+                    else if (frm is FormSettings)
+                    {
+                        answered++;
+                        ((ComboBox)Private(frm, "cbCRMType")).SelectedItem = CRMInstallationTypeEnum.SPLA;
+                        ((TextBox)Private(frm, "tbCRMDiscoURL")).Text = "http://crm.local/disco";
+                        ((Button)frm.AcceptButton).PerformClick();
+                    }
+                };
+                timer.Start();
+                new ScanCom().ShowCRMDiscoverySettings();
+            }
+            Assert.Equal(2, answered);
+            csSettings settings = csSettings.LoadSettings();
+            Assert.Equal(CRMInstallationTypeEnum.SPLA, settings.CRMType);
+            Assert.Equal("http://crm.local/disco", settings.CRMDiscoURL);
+        }
+
+        private static object Private(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        [Fact]
+        public void NormalizeCRMEntityPropertiesKeepsCRMAndCommonValuesFirstFilledWins()
+        {
+            ResultDocument first = new ResultDocument();
+            first.PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Customer", Value = "", Destination = PropertyDestination.pdCRM });
+            first.PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Amount", Value = "10", Destination = PropertyDestination.pdCommon });
+            first.PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Title", Value = "x", Destination = PropertyDestination.pdSharePoint });
+            ResultDocument second = new ResultDocument();
+            second.PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Customer", Value = "ACME", InnerName = "name", Destination = PropertyDestination.pdCRM });
+            second.PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Amount", Value = "20", Destination = PropertyDestination.pdCommon });
+
+            MethodInfo normalize = typeof(ScanCom).GetMethod("NormalizeCRMEntityProperties", BindingFlags.Instance | BindingFlags.NonPublic);
+            ExternalPropertiesCollection props = (ExternalPropertiesCollection)normalize.Invoke(new ScanCom(), new object[] { new List<ResultDocument> { first, second } });
+
+            // Empty values and SharePoint-only properties are left out; a common property takes its
+            // name as the CRM attribute; the first document's filled value stays.
+            Assert.Equal(new[] { "Amount=10 (Amount)", "Customer=ACME (name)" },
+                props.Properties.Select(p => p.Name + "=" + p.Value + " (" + p.InnerName + ")").OrderBy(x => x).ToArray());
+        }
+    }
+}
