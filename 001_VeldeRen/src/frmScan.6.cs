@@ -699,6 +699,7 @@ namespace VeldeRen
             // timerPDFConverter
             // 
             this.timerPDFConverter.Interval = 500;
+            this.timerPDFConverter.Tick += new System.EventHandler(this.timerPDFConverter_Tick);
             // 
             // mn0
             // 

@@ -128,16 +128,6 @@ namespace VeldeRen
             }
             LoadPane2DroppedFiles(filePathes);
         }
-
-        // Waits for the page jobs: PDF pages to images, then sourcePDFConvertedAction.
-        private void LoadPdfFiles(string[] filePathes)
-        {
-        }
-
-        private string GetDateTimeStringForFileName()
-        {
-            return DateTime.Now.ToString("yyyyMMdd_HHmmss");
-        }
         #endregion
 
         #region Scan and save (their own issues)
@@ -160,14 +150,6 @@ namespace VeldeRen
         }
 
         private void Scan()
-        {
-        }
-
-        private void Save(bool selectedOnly, bool separate)
-        {
-        }
-
-        private void SaveToFileSystem(bool selectedOnly, bool separate, string fileName)
         {
         }
 
