@@ -288,6 +288,7 @@ namespace VeldeRen
             
             dlgFolderInvTck.SelectedPath = globalSettings.InvoiceTicketsFolder;
             dlgSelectCSV.FileName = globalSettings.InvoiceTicketsCSV;
+            cbInvoiceUseZoneRecognition.Checked = globalSettings.InvoiceTicketsUseRegion;
         }
 
         private void SetModeState()

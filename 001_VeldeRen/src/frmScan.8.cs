@@ -46,6 +46,7 @@ namespace VeldeRen
             pageManager = new PageManager(globalSettings, panelPreview, mainPicture, mn0);
             pageManager.OnPageChanged += pageManager_OnPageChanged;
             pageManager.OnProgress += pageManager_OnProgress;
+            pageManager.ThumbnailLabelClick += PageManager_ThumbnailLabelClick;
         }
 
         [DllImport("user32")]
@@ -185,36 +186,6 @@ namespace VeldeRen
         }
 
         private void btnCustomSP_Click(object sender, EventArgs e)
-        {
-        }
-        #endregion
-
-        #region Invoices, tickets and PridaVan (their own issue)
-        private void btnInvTicketsCombineSave_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnPridaVanCombineAndSave_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnPridaVanRecognize_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnSavePridaVanValue_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnZoneRecognitionInvoices_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnZoneRecognition_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void cbInvoiceUseDigitsRecognition_CheckStateChanged(object sender, EventArgs e)
         {
         }
         #endregion
