@@ -65,9 +65,6 @@ namespace VeldeRen
             if (!Directory.Exists(_filePath))
                 throw new ApplicationException("Destination path doesn't exist");
 
-            if (!_filePath.EndsWith("\\"))
-                _filePath += "\\";
-
             try
             {
                 // Every file already in the destination folder is deleted before scanning, so the
@@ -669,7 +666,7 @@ namespace VeldeRen
                     // Example: page index 7 with prefix "doc" and ticks 638000000000000000 gives
                     // "doc_6380000000000000000007.jpg". The ticks and the index are joined with no
                     // separator, so file names sort in page order within one run.
-                    string fullName = _filePath + _prefix + "_" + _fileCode + listNumber + ".jpg";
+                    string fullName = Path.Combine(_filePath, _prefix + "_" + _fileCode + listNumber + ".jpg");
                     image.Save(fullName, System.Drawing.Imaging.ImageFormat.Jpeg);
                     WriteToLog("Saved transferred page " + _pageCount + ": " + fullName);
                     image.Dispose();

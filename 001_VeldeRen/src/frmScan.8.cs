@@ -132,28 +132,6 @@ namespace VeldeRen
         #endregion
 
         #region Scan and save (their own issues)
-        private void ribBtnScan_Click(object sender, EventArgs e)
-        {
-            CloseDocProperties();
-            CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptNew;
-            CurrentScanDefinition.VisibleMode = true;
-            timerScanLauncher.Enabled = true;
-        }
-
-        private void timerScanLauncher_Tick(object sender, EventArgs e)
-        {
-            // Runs the scan once per start of the timer.
-            timerScanLauncher.Enabled = false;
-            Scan();
-            if (CurrentScanDefinition.AutoSaveAfterScan)
-                Save(false, globalSettings.QuickScanPerPage);
-        }
-
-        private void Scan()
-        {
-        }
-
         private void LoadActions()
         {
         }
