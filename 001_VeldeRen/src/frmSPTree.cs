@@ -47,6 +47,9 @@ namespace VeldeRen
         public frmSPTree(csSettings globalSettings, bool fileNameRequired)
         {
             InitializeComponent();
+            // Mono's TreeNode serialization keeps no Name, so the designer's Favorites root read
+            // from the resources is named here; Nodes.Find("Favorites") relies on it.
+            treeLibs.Nodes[0].Name = "Favorites";
             mSettings = globalSettings;
             // With no file name required, the file-name panel is hidden and favourites cannot be
             // chosen.

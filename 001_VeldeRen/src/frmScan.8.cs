@@ -136,36 +136,5 @@ namespace VeldeRen
         {
         }
         #endregion
-
-        #region SharePoint (its own issue)
-        private SharePointAuthenticationOptions CreateSharePointAuthenticationOptions(string siteUrl)
-        {
-            return globalSettings.CreateSharePointAuthenticationOptions(IsSharePointOnlineUrl(siteUrl));
-        }
-
-        private bool IsSharePointOnlineUrl(string siteUrl)
-        {
-            Uri uri;
-            if (!Uri.TryCreate(siteUrl, UriKind.Absolute, out uri))
-                return false;
-
-            string host = uri.Host.ToLowerInvariant();
-            return host.EndsWith(".sharepoint.com") ||
-                   host.EndsWith(".sharepoint-df.com") ||
-                   host.Contains(".sharepoint.");
-        }
-
-        private void ManualSaveToSP(bool selectedOnly, bool separate, string fileName, List<ExternalProperty> properties)
-        {
-        }
-
-        private void QuickScanSaveToSP()
-        {
-        }
-
-        private void btnCustomSP_Click(object sender, EventArgs e)
-        {
-        }
-        #endregion
     }
 }
