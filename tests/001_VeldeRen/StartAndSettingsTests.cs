@@ -12,14 +12,14 @@ namespace eDocStation.Tests
 {
     public class StartAndSettingsTests
     {
-        private static string NewFolder()
+        internal static string NewFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "veldeRen-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
         }
 
-        private static T Field<T>(object o, string name)
+        internal static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
         }
