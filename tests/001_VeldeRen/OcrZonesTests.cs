@@ -1,0 +1,330 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using eDocDefinitions;
+using VeldeRen;
+using Xunit;
+
+namespace eDocStation.Tests
+{
+    /// <summary>
+    /// OCR, barcode zones, separators and zone templates of the main window, on pages drawn here.
+    /// Each test starts behind the licence check: its own frmScan gets an active Professional
+    /// licence with zones.
+    /// </summary>
+    public class OcrZonesTests
+    {
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        private static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, All).Invoke(o, args);
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return StartAndSettingsTests.Field<T>(o, name);
+        }
+
+        /// <summary>
+        /// A white page with texts drawn at their places (and an image, e.g. a barcode).
+        /// </summary>
+        private static string Page(string dir, params object[] items)
+        {
+            string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bmp = new Bitmap(1240, 800))
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (Font font = new Font("DejaVu Sans", 24))
+            {
+                g.Clear(Color.White);
+                for (int i = 0; i < items.Length; i += 2)
+                {
+                    Point p = (Point)items[i + 1];
+                    if (items[i] is Image) g.DrawImage((Image)items[i], p);
+                    else g.DrawString((string)items[i], font, Brushes.Black, p);
+                }
+                bmp.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// Runs act while a timer answers the dialogs it opens: message boxes are closed and their
+        /// texts returned; any other form goes to answer (after a minute it is closed).
+        /// </summary>
+        private static List<string> Dialogs(Action act, Action<Form> answer = null)
+        {
+            List<string> messages = new List<string>();
+            int ticks = 0;
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    ticks++;
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        FieldInfo text = f.GetType().GetField("msgbox_text", All);
+                        if (text != null && f.Visible)
+                        {
+                            messages.Add((string)text.GetValue(f));
+                            f.Close();
+                        }
+                        else if (f.Visible && f.Modal && f.DialogResult == DialogResult.None)
+                        {
+                            if (answer != null && ticks < 600) answer(f);
+                            else if (ticks >= 600) { messages.Add("unanswered: " + f.Text); f.Close(); }
+                        }
+                    }
+                };
+                timer.Start();
+                act();
+            }
+            return messages;
+        }
+
+        private static void NoMessages(Action act, Action<Form> answer = null)
+        {
+            Assert.Empty(Dialogs(act, answer));
+        }
+
+        /// <summary>
+        /// Answers the zone templates dialog once its list is loaded: in save mode with the name
+        /// (user store), in load mode with the first template.
+        /// </summary>
+        private static Action<Form> Templates(string saveAs)
+        {
+            return f =>
+            {
+                if (!(f is frmZoneTemplates) || Field<Panel>(f, "panelWait").Visible) return;
+                DataGridView grid = Field<DataGridView>(f, "gridTemplates");
+                if (saveAs != null)
+                {
+                    Field<TextBox>(f, "tbName").Text = saveAs;
+                    Field<ComboBox>(f, "cbStorage").SelectedIndex = (int)ZoneTemplateSource.UserSettings;
+                }
+                else
+                    grid.Rows[0].Selected = true;
+                Call(f, "bOk_Click", null, EventArgs.Empty);
+            };
+        }
+
+        /// <summary>
+        /// A main window of its own (settings and templates in a new application data folder) with
+        /// an active Professional licence with zones, shown.
+        /// </summary>
+        private class Session : IDisposable
+        {
+            public readonly string Dir = StartAndSettingsTests.NewFolder();
+            public readonly frmScan Form;
+            public readonly PageManager Pages;
+            private readonly string mOldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+            public Session()
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Dir, "config"));
+                Form = new frmScan();
+                Form.globalSettings.StateInfo = LicState.lsVersionActive;
+                Form.globalSettings.Product.AdditionalInfo = "ZONE";
+                Form.globalSettings.Mode = ModeEnum.tmProfessional;
+                Form.Show();
+                Application.DoEvents();
+                Pages = Field<PageManager>(Form, "pageManager");
+            }
+
+            public void Add(string image)
+            {
+                Pages.AddPagesFromImage(image, false, ProcessSource.poFile, true);
+            }
+
+            public string Text(string label)
+            {
+                return Field<Label>(Form, label).Text;
+            }
+
+            /// <summary>
+            /// Saves all pages as the file's format (CreateFiles of Save); message boxes shown are
+            /// answered and given back in messages.
+            /// </summary>
+            public List<ResultDocument> Save(string name, List<string> messages = null)
+            {
+                List<ResultDocument> results = null;
+                List<string> shown = Dialogs(() => results = (List<ResultDocument>)Call(Form, "CreateFiles", Path.Combine(Dir, name), false, false));
+                if (messages != null) messages.AddRange(shown);
+                else Assert.Empty(shown);
+                return results;
+            }
+
+            public void Dispose()
+            {
+                Pages.DeleteAllPages();
+                Form.Close();
+                Form.Dispose();
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mOldConfig);
+            }
+        }
+
+        private static string Run(string file, string args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void Ocr_finds_the_words_and_a_saved_pdf_is_searchable()
+        {
+            using (Session s = new Session())
+            {
+                s.Add(Page(s.Dir, "INVOICE 4711", new Point(100, 120), "PAYABLE WITHIN THIRTY DAYS", new Point(100, 400)));
+                s.Form.globalSettings.RunOCR = true;
+
+                List<ResultDocument> results = s.Save("ocr.pdf");
+
+                List<OCRWord> words = s.Pages.Pages[0].OCRData.words;
+                OCRWord invoice = words.Single(w => w.Text == "INVOICE");
+                OCRWord number = words.Single(w => w.Text == "4711");
+                Assert.InRange(invoice.Left, 100, 115);
+                Assert.InRange(number.Left, invoice.Right + 5, invoice.Right + 40);
+                Assert.InRange(number.Top, 115, 140);
+                Assert.Single(results);
+                string pdf = Directory.GetFiles(s.Dir, "*.pdf").Single();
+                string text = Run("pdftotext", "\"" + pdf + "\" -");
+                Assert.Contains("INVOICE 4711", text);
+                Assert.Contains("THIRTY DAYS", text);
+            }
+        }
+
+        [Fact]
+        public void Missing_traineddata_shows_the_message_and_writes_no_file()
+        {
+            using (Session s = new Session())
+            {
+                s.Add(Page(s.Dir, "INVOICE 4711", new Point(100, 120)));
+                s.Form.globalSettings.RunOCR = true;
+                s.Form.globalSettings.OCRDataPath = StartAndSettingsTests.NewFolder() + "/";
+
+                List<string> messages = new List<string>();
+                List<ResultDocument> results = s.Save("ocr.pdf", messages);
+
+                Assert.Equal(new List<string> { s.Text("lngOCRFileNotExist") + " http://www.docvendor.example." }, messages);
+                Assert.Empty(results);
+                Assert.Empty(Directory.GetFiles(s.Dir, "*.pdf"));
+            }
+        }
+
+        [Fact]
+        public void Barcode_zone_test_shows_the_value_and_saved_zones_put_it_into_the_property()
+        {
+            using (Session s = new Session())
+            {
+                ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter
+                {
+                    Format = ZXing.BarcodeFormat.CODE_128,
+                    Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 120 }
+                };
+                using (Bitmap code = writer.Write("ABC-12345"))
+                    s.Add(Page(s.Dir, code, new Point(600, 500), "COVER", new Point(100, 100)));
+
+                NoMessages(() => Call(s.Form, "rbtnAddZone_Click", null, EventArgs.Empty));
+                ZoneControl zone = Field<PictureBox>(s.Form, "mainPicture").Controls.OfType<ZoneControl>().Single();
+                List<string> notFound = Dialogs(() => zone.btnTest.PerformClick());
+                zone.Bounds = new Rectangle(580, 480, 460, 170);
+                List<string> found = Dialogs(() => zone.btnTest.PerformClick());
+                Call(s.Form, "rbtnSaveZones_Click", null, EventArgs.Empty);
+
+                Assert.Equal(new List<string> { s.Text("lngBarcodeNotFound") }, notFound);
+                Assert.Equal(new List<string> { string.Format(s.Text("lngBarcodeValue"), "ABC-12345") }, found);
+                Assert.Equal(new List<Rectangle> { new Rectangle(580, 480, 460, 170) }, s.Form.globalSettings.BarcodeZones);
+
+                // On save the barcode of the saved zone goes to the page and its property.
+                s.Form.globalSettings.DetectBarcode = true;
+                s.Form.globalSettings.BarcodeValueAction = BarcodeAction.baSaveToSharePoint;
+                s.Form.globalSettings.BarcodeSharePointProperty = "DocId";
+                s.Save("barcode.tif");
+                Assert.Equal("ABC-12345", s.Pages.Pages[0].Barcode);
+                Assert.Equal("ABC-12345", s.Pages.Pages[0].PropertiesCollection.GetProperty("DocId").Value);
+            }
+        }
+
+        [Fact]
+        public void Separator_pages_split_five_pages_into_two_documents_on_save()
+        {
+            using (Session s = new Session())
+            {
+                foreach (string text in new[] { "FIRST", "SECOND", null, "FOURTH", "FIFTH" })
+                    s.Add(text == null ? Page(s.Dir) : Page(s.Dir, "THE " + text + " PAGE OF THE BATCH", new Point(100, 100), "IS NOT A BLANK SEPARATOR", new Point(100, 200)));
+                s.Form.globalSettings.RecognizeSeparator = true;
+
+                List<ResultDocument> results = s.Save("batch.pdf");
+
+                Assert.Equal(2, results.Count);
+                Assert.Equal(SeparatorState.ssSeparator, s.Pages.Pages[2].Separator);
+                foreach (string name in new[] { "batch_1.pdf", "batch_2.pdf" })
+                    Assert.Contains("Pages:           2", Run("pdfinfo", "\"" + Path.Combine(s.Dir, name) + "\""));
+            }
+        }
+
+        [Fact]
+        public void Template_with_anchor_and_two_zones_saves_loads_back_and_fills_all_pages()
+        {
+            using (Session s = new Session())
+            {
+                File.WriteAllText(Path.Combine(s.Form.globalSettings.SettingsPath, "crmextensions.xml"),
+                    "<CRMEXTENSIONS><ENTITY NAME=\"common\">" +
+                    "<FIELD><TITLE>Customer</TITLE><INNERNAME>customer</INNERNAME><TYPE>TEXT</TYPE></FIELD>" +
+                    "<FIELD><TITLE>Number</TITLE><INNERNAME>number</INNERNAME><TYPE>NUM</TYPE></FIELD></ENTITY></CRMEXTENSIONS>");
+                // Page 2 is shifted against page 1 (the anchor finds it); page 3 has no anchor.
+                s.Add(Page(s.Dir, "REFERENCE CODE", new Point(100, 100), "ALPHA", new Point(700, 100), "1111", new Point(700, 300)));
+                s.Add(Page(s.Dir, "REFERENCE CODE", new Point(180, 150), "BRAVO", new Point(780, 150), "2222", new Point(780, 350)));
+                s.Add(Page(s.Dir, "ALPHA", new Point(700, 100), "3333", new Point(700, 300)));
+                s.Pages.SelectedPage = 0;
+
+                // Properties from the CRM fields, a zone on each and an anchor, read from page 1.
+                NoMessages(() => Call(s.Form, "ribBtnOCRTemplates_Click", null, EventArgs.Empty));
+                frmProperties props = Field<frmProperties>(s.Form, "frmDocProperties");
+                PictureBox picture = Field<PictureBox>(s.Form, "mainPicture");
+                NoMessages(() => Call(s.Form, "ribBtnOCRAnchor_Click", null, EventArgs.Empty));
+                Rectangle[] rects = { new Rectangle(690, 85, 300, 70), new Rectangle(690, 285, 300, 70), new Rectangle(85, 85, 420, 70) };
+                List<PropertyControl> pcs = props.GetAllProperties();
+                Assert.Equal(new[] { "Customer", "Number", "ANCHOR" }, pcs.Select(p => p.PropertyName));
+                for (int i = 0; i < 3; i++)
+                {
+                    if (pcs[i].ButtonMode) NoMessages(() => Field<Button>(pcs[i], "btnZone").PerformClick());
+                    OCRZoneControl zc = picture.Controls.OfType<OCRZoneControl>().Single(z => z.PropertyInternalName == pcs[i].PropertyInternalName);
+                    zc.Bounds = rects[i];
+                    NoMessages(() => Field<Button>(zc, "btnRead").PerformClick());
+                }
+                Assert.Equal(new[] { "ALPHA", "1111", "REFERENCE CODE" }, pcs.Select(p => p.PropertyValue));
+
+                NoMessages(() => Call(s.Form, "ribBtnSaveOCRTemplate_Click", Field<Button>(s.Form, "ribBtnSaveAsOCRTemplate5"), EventArgs.Empty), Templates("Orders"));
+                Call(s.Form, "CloseDocProperties");
+                Assert.Empty(picture.Controls.OfType<OCRZoneControl>());
+
+                // Loaded back into the editor: the same zones, and the template is recent.
+                NoMessages(() => Call(s.Form, "ribBtnLoadOCRTemplate_Click", null, EventArgs.Empty), Templates(null));
+                props = Field<frmProperties>(s.Form, "frmDocProperties");
+                Assert.Equal("Orders", props.TemplateName);
+                Assert.Equal(rects, picture.Controls.OfType<OCRZoneControl>().OrderBy(z => z.PropertyName == "ANCHOR").ThenBy(z => z.Top).Select(z => z.Bounds));
+                Assert.Equal("Orders", s.Form.globalSettings.RecentTemplates.SelectSingleNode("RECENT/TEMPLATE/NAME").InnerText);
+                Call(s.Form, "CloseDocProperties");
+
+                // Applied to all pages.
+                NoMessages(() => s.Form.ribBtnOCRTemplateApplyToAll_Click(null, EventArgs.Empty), Templates(null));
+                Func<int, string> values = i => string.Join(",", s.Pages.Pages[i].PropertiesCollection.Properties.Select(p => p.Name + "=" + p.Value));
+                Assert.Equal("Customer=ALPHA,Number=1111", values(0));
+                Assert.Equal("Customer=BRAVO,Number=2222", values(1));
+                Assert.Equal("", values(2));
+            }
+        }
+    }
+}
