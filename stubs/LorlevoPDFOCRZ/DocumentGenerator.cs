@@ -22,11 +22,6 @@ namespace LorlevoPDFOCRZ
         public string GenerationError { get; set; }
 
         /// <summary>
-        /// Images written by this generator; GenerateSimpleImages numbers the names after the first.
-        /// </summary>
-        private int imagesWritten = 0;
-
-        /// <summary>
         /// Writes directoryName\fileName.pdf with one page per PageObject, sized from the image and
         /// its resolution. watermarkText and the second text (watermarkFontName, which the program
         /// fills with a line of text) are drawn across each page when given. With ocr, the page's OCR
@@ -157,9 +152,9 @@ namespace LorlevoPDFOCRZ
 
         /// <summary>
         /// Writes each page as its own image of the format of extension (".jpg", ".png", ".bmp",
-        /// ".gif", ".tif"). The first image this generator writes for a one-page set is named
-        /// fileName + extension; every other one fileName_N + extension, N counting the images this
-        /// generator has written.
+        /// ".gif", ".tif"): one page as fileName + extension, several as fileName_1, fileName_2, ...
+        /// Files are written through managed streams, so a Windows-style path reaches the file
+        /// system the way MONO_IOMAP maps it.
         /// </summary>
         public bool GenerateSimpleImages(List<PageObject> pages, string directoryName, string fileName, string extension, List<ResultDocument> results)
         {
@@ -180,8 +175,7 @@ namespace LorlevoPDFOCRZ
                 }
                 for (int i = 0; i < pages.Count; i++)
                 {
-                    imagesWritten++;
-                    string name = (imagesWritten == 1 && pages.Count == 1) ? fileName : fileName + "_" + imagesWritten;
+                    string name = pages.Count == 1 ? fileName : fileName + "_" + (i + 1);
                     string path = Path.Combine(directoryName, name + extension);
                     string source = pages[i].ImagePathes.OriginalImage;
                     using (Image img = ImageHelper.Load(source))
@@ -191,7 +185,8 @@ namespace LorlevoPDFOCRZ
                         else
                         {
                             using (Bitmap bmp = To24bpp(img))
-                                bmp.Save(path, format);
+                            using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
+                                bmp.Save(fs, format);
                         }
                     }
                     results.Add(new ResultDocument { FilePath = path });
