@@ -33,8 +33,9 @@ namespace VeldeRen
 
 		private void frmOCRRLangSelector_Load(object sender, EventArgs e)
 		{
-			// Both boxes list the same installed languages. They show the friendly name and keep
-			// the language as the value.
+			// Both boxes list the same installed languages (the data files in the OCR data folder).
+			// They show the friendly name and keep the language as the value.
+			LorlevoOCR.DataPath = mSettings.OCRDataPath;
 			LorlevoOCR ocr = new LorlevoOCR();
 			Dictionary<string, LorlevoLanguage> lstWL = ocr.GetInstalledLanguages();
 

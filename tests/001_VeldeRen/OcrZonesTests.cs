@@ -223,6 +223,33 @@ namespace eDocStation.Tests
         }
 
         [Fact]
+        public void Language_dialog_lists_the_data_files_of_the_OCR_folder_and_saves_the_choice()
+        {
+            using (Session s = new Session())
+            {
+                string data = StartAndSettingsTests.NewFolder();
+                File.WriteAllText(Path.Combine(data, "eng.traineddata"), "");
+                File.WriteAllText(Path.Combine(data, "deu.traineddata"), "");
+                s.Form.globalSettings.OCRDataPath = data + "/";
+                List<string> listed = null;
+
+                NoMessages(() => Call(s.Form, "ribOCRLanguage_Click", null, EventArgs.Empty), f =>
+                {
+                    ComboBox second = Field<ComboBox>(f, "cbLanguage2");
+                    listed = second.Items.Cast<KeyValuePair<string, LorlevoLanguage>>().Select(i => i.Key).ToList();
+                    Field<CheckBox>(f, "cbUseSecond").Checked = true;
+                    second.SelectedIndex = listed.IndexOf("German");
+                    Call(f, "btnOk_Click", null, EventArgs.Empty);
+                });
+
+                Assert.Equal(new List<string> { "German", "English" }, listed);
+                Assert.Equal(LorlevoLanguage.wl_ENGLISH, s.Form.globalSettings.OCRLanguageWL1);
+                Assert.Equal(LorlevoLanguage.wl_GERMAN, csSettings.LoadSettings(s.Form.globalSettings.SettingsPath).OCRLanguageWL2);
+                Assert.Equal("English, German", s.Text("rblblOCRLanguages5"));
+            }
+        }
+
+        [Fact]
         public void Barcode_zone_test_shows_the_value_and_saved_zones_put_it_into_the_property()
         {
             using (Session s = new Session())
