@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -55,8 +56,8 @@ namespace eDocStation.Tests
         }
 
         /// <summary>
-        /// Runs act while a timer answers the dialogs it opens: message boxes are closed and their
-        /// texts returned; any other form goes to answer (after a minute it is closed).
+        /// Runs act while a timer answers the dialogs it opens: message boxes are answered Yes and
+        /// their texts returned; any other form goes to answer (after a minute it is closed).
         /// </summary>
         private static List<string> Dialogs(Action act, Action<Form> answer = null)
         {
@@ -73,7 +74,9 @@ namespace eDocStation.Tests
                         if (text != null && f.Visible)
                         {
                             messages.Add((string)text.GetValue(f));
-                            f.Close();
+                            // The first button: OK, or Yes of Yes/No.
+                            if (ticks < 600) ((Button[])f.GetType().GetField("buttons", All).GetValue(f))[0].PerformClick();
+                            else f.Close();
                         }
                         else if (f.Visible && f.Modal && f.DialogResult == DialogResult.None)
                         {
@@ -94,23 +97,36 @@ namespace eDocStation.Tests
         }
 
         /// <summary>
-        /// Answers the zone templates dialog once its list is loaded: in save mode with the name
-        /// (user store), in load mode with the first template.
+        /// Answers the zone templates dialog once its list is loaded: in save mode with the name and
+        /// storage, in load mode with the template named load (the first one without), with del
+        /// it deletes that template and cancels.
         /// </summary>
-        private static Action<Form> Templates(string saveAs)
+        private static Action<Form> Templates(string saveAs, ZoneTemplateSource storage = ZoneTemplateSource.UserSettings, string load = null, bool del = false)
         {
+            bool done = false;
             return f =>
             {
-                if (!(f is frmZoneTemplates) || Field<Panel>(f, "panelWait").Visible) return;
+                if (done || !(f is frmZoneTemplates) || Field<Panel>(f, "panelWait").Visible) return;
+                done = true;
                 DataGridView grid = Field<DataGridView>(f, "gridTemplates");
                 if (saveAs != null)
                 {
                     Field<TextBox>(f, "tbName").Text = saveAs;
-                    Field<ComboBox>(f, "cbStorage").SelectedIndex = (int)ZoneTemplateSource.UserSettings;
+                    Field<ComboBox>(f, "cbStorage").SelectedIndex = (int)storage;
                 }
                 else
-                    grid.Rows[0].Selected = true;
-                Call(f, "bOk_Click", null, EventArgs.Empty);
+                    grid.Rows.Cast<DataGridViewRow>().First(r => load == null || (string)r.Cells[0].Value == load).Selected = true;
+                // Posted, so that the timer answers the message boxes the button opens.
+                f.BeginInvoke(new Action(() =>
+                {
+                    if (del)
+                    {
+                        Call(f, "btnDelete_Click", null, EventArgs.Empty);
+                        f.DialogResult = DialogResult.Cancel;
+                    }
+                    else
+                        Call(f, "bOk_Click", null, EventArgs.Empty);
+                }));
             };
         }
 
@@ -351,6 +367,50 @@ namespace eDocStation.Tests
                 Assert.Equal("Customer=ALPHA,Number=1111", values(0));
                 Assert.Equal("Customer=BRAVO,Number=2222", values(1));
                 Assert.Equal("", values(2));
+            }
+        }
+
+        [Fact]
+        public void Zone_templates_in_the_SharePoint_library_and_site_list_load_and_delete()
+        {
+            using (SharePointFixture sp = new SharePointFixture())
+            using (Session s = new Session())
+            {
+                s.Form.SPData = new SharePointData { SiteURL = sp.BaseUrl + "/", ListId = sp.DocumentsId.ToString("B") };
+                typeof(frmScan).GetField("PropertiesSource", All).SetValue(s.Form, ZonalPropertiesSource.zpSharePoint);
+                s.Add(Page(s.Dir, "ALPHA", new Point(700, 100)));
+
+                // A zone on the library's field Customer, saved to the library and to the site.
+                NoMessages(() => Call(s.Form, "ribBtnOCRTemplates_Click", null, EventArgs.Empty));
+                frmProperties props = Field<frmProperties>(s.Form, "frmDocProperties");
+                PropertyControl customer = props.GetPropertyByInternalName("Customer");
+                NoMessages(() => Field<Button>(customer, "btnZone").PerformClick());
+                OCRZoneControl zone = Field<PictureBox>(s.Form, "mainPicture").Controls.OfType<OCRZoneControl>().Single();
+                zone.Bounds = new Rectangle(690, 85, 300, 70);
+                NoMessages(() => Field<Button>(zone, "btnRead").PerformClick());
+                Button saveAs = Field<Button>(s.Form, "ribBtnSaveAsOCRTemplate5");
+                NoMessages(() => Call(s.Form, "ribBtnSaveOCRTemplate_Click", saveAs, EventArgs.Empty), Templates("Library orders", ZoneTemplateSource.SPSSettings));
+                // Template files are named after the time to the second.
+                System.Threading.Thread.Sleep(1100);
+                NoMessages(() => Call(s.Form, "ribBtnSaveOCRTemplate_Click", saveAs, EventArgs.Empty), Templates("Site orders", ZoneTemplateSource.SiteSettings));
+                Call(s.Form, "CloseDocProperties");
+
+                // Listed with their storages; the site one loads back, the library one is deleted.
+                DataTable listed = null;
+                frmZoneTemplates dialog = new frmZoneTemplates(s.Form.globalSettings) { PropertiesSource = ZonalPropertiesSource.zpSharePoint, SPData = s.Form.SPData };
+                using (dialog)
+                    listed = (DataTable)Call(dialog, "GetOCRTemplates");
+                Assert.Equal(new[] { "Library orders|Document Library", "Site orders|Site Collection" },
+                    listed.Rows.Cast<DataRow>().Select(r => r["Name"] + "|" + r["Source"]).OrderBy(n => n));
+                NoMessages(() => Call(s.Form, "ribBtnLoadOCRTemplate_Click", null, EventArgs.Empty), Templates(null, load: "Site orders"));
+                props = Field<frmProperties>(s.Form, "frmDocProperties");
+                Assert.Equal(ZoneTemplateSource.SiteSettings, props.TemplateSource);
+                Assert.Equal(new Rectangle(690, 85, 300, 70), Field<PictureBox>(s.Form, "mainPicture").Controls.OfType<OCRZoneControl>().Single().Bounds);
+                Call(s.Form, "CloseDocProperties");
+                List<string> asked = Dialogs(() => Call(s.Form, "ribBtnLoadOCRTemplate_Click", null, EventArgs.Empty), Templates(null, load: "Library orders", del: true));
+                Assert.Single(asked);
+                Assert.False(new CRMSPSHelper.SPSHelper().ServerTemplateExists(sp.BaseUrl + "/", "Library orders", false));
+                Assert.True(new CRMSPSHelper.SPSHelper().ServerTemplateExists(sp.BaseUrl + "/", "Site orders", false));
             }
         }
     }
