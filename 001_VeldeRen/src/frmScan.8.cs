@@ -46,6 +46,7 @@ namespace VeldeRen
             pageManager = new PageManager(globalSettings, panelPreview, mainPicture, mn0);
             pageManager.OnPageChanged += pageManager_OnPageChanged;
             pageManager.OnProgress += pageManager_OnProgress;
+            pageManager.ThumbnailLabelClick += PageManager_ThumbnailLabelClick;
         }
 
         [DllImport("user32")]
@@ -128,111 +129,10 @@ namespace VeldeRen
             }
             LoadPane2DroppedFiles(filePathes);
         }
-
-        // Waits for the page jobs: PDF pages to images, then sourcePDFConvertedAction.
-        private void LoadPdfFiles(string[] filePathes)
-        {
-        }
-
-        private string GetDateTimeStringForFileName()
-        {
-            return DateTime.Now.ToString("yyyyMMdd_HHmmss");
-        }
         #endregion
 
         #region Scan and save (their own issues)
-        private void ribBtnScan_Click(object sender, EventArgs e)
-        {
-            CloseDocProperties();
-            CurrentScanDefinition.ResetDefinitions();
-            CurrentScanDefinition.CurrentScanType = ScanProcessType.sptNew;
-            CurrentScanDefinition.VisibleMode = true;
-            timerScanLauncher.Enabled = true;
-        }
-
-        private void timerScanLauncher_Tick(object sender, EventArgs e)
-        {
-            // Runs the scan once per start of the timer.
-            timerScanLauncher.Enabled = false;
-            Scan();
-            if (CurrentScanDefinition.AutoSaveAfterScan)
-                Save(false, globalSettings.QuickScanPerPage);
-        }
-
-        private void Scan()
-        {
-        }
-
-        private void Save(bool selectedOnly, bool separate)
-        {
-        }
-
-        private void SaveToFileSystem(bool selectedOnly, bool separate, string fileName)
-        {
-        }
-
         private void LoadActions()
-        {
-        }
-        #endregion
-
-        #region SharePoint (its own issue)
-        private SharePointAuthenticationOptions CreateSharePointAuthenticationOptions(string siteUrl)
-        {
-            return globalSettings.CreateSharePointAuthenticationOptions(IsSharePointOnlineUrl(siteUrl));
-        }
-
-        private bool IsSharePointOnlineUrl(string siteUrl)
-        {
-            Uri uri;
-            if (!Uri.TryCreate(siteUrl, UriKind.Absolute, out uri))
-                return false;
-
-            string host = uri.Host.ToLowerInvariant();
-            return host.EndsWith(".sharepoint.com") ||
-                   host.EndsWith(".sharepoint-df.com") ||
-                   host.Contains(".sharepoint.");
-        }
-
-        private void ManualSaveToSP(bool selectedOnly, bool separate, string fileName, List<ExternalProperty> properties)
-        {
-        }
-
-        private void QuickScanSaveToSP()
-        {
-        }
-
-        private void btnCustomSP_Click(object sender, EventArgs e)
-        {
-        }
-        #endregion
-
-        #region Invoices, tickets and PridaVan (their own issue)
-        private void btnInvTicketsCombineSave_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnPridaVanCombineAndSave_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnPridaVanRecognize_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnSavePridaVanValue_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnZoneRecognitionInvoices_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void btnZoneRecognition_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void cbInvoiceUseDigitsRecognition_CheckStateChanged(object sender, EventArgs e)
         {
         }
         #endregion
