@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Linq;
 using System.Windows.Forms;
 using eDocDefinitions;
 using VeldeRen;
@@ -45,7 +46,7 @@ namespace eDocStation.Tests
             idle = (s, e) =>
             {
                 Application.Idle -= idle;
-                frmScan form = (frmScan)Application.OpenForms[0];
+                frmScan form = Application.OpenForms.OfType<frmScan>().Last();
                 title = form.Text;
                 foreach (TabPage tab in Field<TabControl>(form, "tabControlMain").TabPages) tabs.Add(tab.Name);
                 filterIndex = Field<SaveFileDialog>(form, "dlgSaveFile").FilterIndex;
