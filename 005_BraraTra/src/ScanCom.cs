@@ -64,6 +64,8 @@ namespace BraraTra
 
         private bool mLog = false;
         private string mLogPath = "";
+        // Makes the main window that the SharePoint and CRM scans (ScanToCRM, ScanToCRMAnnotation) run in.
+        private Func<VeldeRen.frmScan> mNewScanForm = () => new VeldeRen.frmScan();
 
         #region Constructor
 
@@ -162,7 +164,7 @@ namespace BraraTra
             {
                 this.mLastScanResult = new SPSResult();
 
-                VeldeRen.frmScan frm = new VeldeRen.frmScan();
+                VeldeRen.frmScan frm = mNewScanForm();
 
                 CRMData crmData = new CRMData();
                 crmData.serverURL1 = serverURL1;
@@ -450,7 +452,7 @@ namespace BraraTra
             {
                 this.mLastScanResult = new SPSResult();
 
-                VeldeRen.frmScan frm = new VeldeRen.frmScan();
+                VeldeRen.frmScan frm = mNewScanForm();
 
                 CRMData crmData = new CRMData();
                 crmData.entity = entity;
@@ -537,7 +539,7 @@ namespace BraraTra
             {
                 this.mLastScanResult = new SPSResult();
 
-                VeldeRen.frmScan frm = new VeldeRen.frmScan();
+                VeldeRen.frmScan frm = mNewScanForm();
 
                 frm.SPData = spData;
 

@@ -37,6 +37,8 @@ namespace eDocStation.Tests
 
         public void Dispose()
         {
+            answer.Dispose();
+            Environment.SetEnvironmentVariable("EDOC_SCANNER_FEEDER", null);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
         }
 
@@ -235,5 +237,92 @@ namespace eDocStation.Tests
             Assert.Equal(new[] { "Amount=10 (Amount)", "Customer=ACME (name)" },
                 props.Properties.Select(p => p.Name + "=" + p.Value + " (" + p.InnerName + ")").OrderBy(x => x).ToArray());
         }
+            #region Behind the licence check: the test's own frmScan with a tester licence for the caller
+
+        private readonly Timer answer = new Timer { Interval = 100 };
+        private readonly List<string> messages = new List<string>();
+
+        /// <summary>
+        /// A main window whose licence state the test sets itself (a tester licence listing the
+        /// callers), scanning from a stand-in feeder of two pages made here.
+        /// </summary>
+        private frmScan LicensedScanForm(string callers)
+        {
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                    f.Close();
+                }
+            };
+            answer.Start();
+            string feeder = NewFolder();
+            for (int i = 0; i < 2; i++)
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100 + 20 * i, 80))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+                {
+                    g.Clear(System.Drawing.Color.White);
+                    bmp.Save(Path.Combine(feeder, "page" + i + ".png"), System.Drawing.Imaging.ImageFormat.Png);
+                }
+            Environment.SetEnvironmentVariable("EDOC_SCANNER_FEEDER", feeder);
+            frmScan frm = new frmScan();
+            frm.globalSettings.StateInfo = LicState.lsTester;
+            frm.globalSettings.Product.AdditionalInfo = callers;
+            frm.globalSettings.TemporaryPath = NewFolder();
+            frm.globalSettings.RunOCR = false;
+            frm.globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.spTWAIN;
+            frm.globalSettings.ScanDriverSettings.ColorScheme = ScanColor.Color;
+            frm.globalSettings.ScanDriverSettings.PaperSource = ScanSource.ssFeeder;
+            frm.globalSettings.ScanDriverSettings.SelectScannnerDialog = false;
+            frm.globalSettings.ScanDriverSettings.DeviceId = Path.GetFileName(feeder);
+            return frm;
+        }
+
+        [Fact]
+        public void BehindTheCheckScanToFilesWritesTheScannedPagesAsOnePDF()
+        {
+            string dir = NewFolder();
+            using (frmScan frm = LicensedScanForm("WEB"))
+                // What ScanCom.ScanToFiles("Web", "0", dir, "out.pdf", "images", "pdf") hands to frmScan;
+                // the file name carries its extension (frmScan's own default is "external.pdf").
+                Assert.Equal("OK", frm.ExternalScanToFile(false, dir, "out.pdf", "Web", FileSaveMode.fsImages, FileSaveFormat.ffPDF));
+            Assert.Empty(messages);
+            string pdf = Directory.GetFiles(dir).Single();
+            Assert.Equal("out.pdf", Path.GetFileName(pdf));
+            using (PdfSharp.Pdf.PdfDocument doc = PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                Assert.Equal(2, doc.PageCount);
+        }
+
+        [Fact]
+        public void BehindTheCheckScanToSharePointLandsTheDocumentWithTheExternalProperties()
+        {
+            string[] before = Directory.GetFiles(Path.Combine(sp.Store, "Shared Documents"));
+            ScanCom scanCom = new ScanCom();
+            typeof(ScanCom).GetField("mNewScanForm", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(scanCom, (Func<frmScan>)(() => LicensedScanForm("SPALL")));
+            SharePointData data = new SharePointData { ScanType = "S", SiteURL = sp.BaseUrl, FolderURL = "/Shared Documents", ListId = sp.DocumentsId.ToString(), FileName = "scanned" };
+            data.externalProperties["s_Customer"] = "ACME";
+            Assert.Equal("OK", scanCom.ScanToSharePointExtended(data));
+            Assert.Empty(messages);
+            string landed = Directory.GetFiles(Path.Combine(sp.Store, "Shared Documents")).Except(before).Single(f => !Path.GetFileName(f).StartsWith("_"));
+            Assert.Equal("scanned.pdf", Path.GetFileName(landed));
+            Assert.Contains("ACME", File.ReadAllText(Path.Combine(sp.Store, "Shared Documents", "_item.scanned.pdf.xml")));
+        }
+
+        [Fact]
+        public void BehindTheCheckScanToCRMAnnotationAttachesTheScannedFile()
+        {
+            ScanCom scanCom = new ScanCom();
+            typeof(ScanCom).GetField("mNewScanForm", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(scanCom, (Func<frmScan>)(() => LicensedScanForm("CRM")));
+            Assert.Equal("OK", scanCom.ScanToCRMAnnotation("S", "http://crm.local/disco", "", "org1", "account", Account.ToString()));
+            Assert.Empty(messages);
+            string note = Directory.GetDirectories(Path.Combine(Record("account", Account), "notes")).Single();
+            Assert.Single(Directory.GetFiles(note).Where(f => Path.GetFileName(f) != "note.txt"));
+            Assert.True(File.Exists(Path.Combine(Record("account", Account), "properties.txt")));
+        }
+        #endregion
     }
 }
