@@ -553,7 +553,7 @@ namespace VeldeRen
                     
                     currentProgressLabel = lngPreparePage.Text + " {0} " + lngFrom.Text + " {1}";
                     string l1 = globalSettings.OCRDataPath + eDocDefinitions.OCR.GetLanguageName(globalSettings.OCRLanguageWL1) + ".traineddata";
-                    string l2 = globalSettings.OCRDataPath + eDocDefinitions.OCR.GetLanguageName(globalSettings.OCRLanguageWL1) + ".traineddata";
+                    string l2 = globalSettings.OCRDataPath + eDocDefinitions.OCR.GetLanguageName(globalSettings.OCRLanguageWL2) + ".traineddata";
                     if (!File.Exists(l1) || !File.Exists(l2))
                     {
                         MessageBox.Show(lngOCRFileNotExist.Text + " http://www.lorlevo.com.",

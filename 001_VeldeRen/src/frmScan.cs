@@ -739,7 +739,7 @@ namespace VeldeRen
             {
                 currentProgressLabel = lngPreparePage.Text + " {0} " + lngFrom.Text + " {1}";
                 string sFileNameDefault = globalSettings.OCRDataPath + OCR.GetLanguageName(globalSettings.OCRLanguageWL1) + ".traineddata";
-                string sFileNameAdditional = globalSettings.OCRDataPath + OCR.GetLanguageName(globalSettings.OCRLanguageWL1) + ".traineddata";
+                string sFileNameAdditional = globalSettings.OCRDataPath + OCR.GetLanguageName(globalSettings.OCRLanguageWL2) + ".traineddata";
                 if (!File.Exists(sFileNameDefault) || !File.Exists(sFileNameAdditional))
                 {
                     System.Windows.Forms.MessageBox.Show(lngOCRFileNotExist.Text + " http://www.docvendor.example.", "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Error);
