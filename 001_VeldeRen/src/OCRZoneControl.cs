@@ -48,6 +48,7 @@ namespace VeldeRen
       btnDelete.Click += new EventHandler(btnDelete_Click);
       pnlButtons = new FlowLayoutPanel();
       pnlButtons.AutoSize = true;
+      pnlButtons.AutoSizeMode = AutoSizeMode.GrowAndShrink;
       pnlButtons.WrapContents = false;
       pnlButtons.Margin = new Padding(0);
       pnlButtons.BackColor = SystemColors.Control;

@@ -28,7 +28,7 @@ namespace VeldeRen
       lblName.Dock = DockStyle.Top;
       lblName.Height = 18;
       btnZone.Dock = DockStyle.Right;
-      btnZone.Width = 80;
+      btnZone.Width = 96;
       btnZone.Click += new EventHandler(btnZone_Click);
       tbValue.Dock = DockStyle.Fill;
       Controls.Add(tbValue);

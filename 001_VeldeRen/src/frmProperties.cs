@@ -25,6 +25,7 @@ namespace VeldeRen
     private string mTemplateName;
     private bool mTrialVersion;
     private bool mWaitVisible;
+    private bool mClosingRaised = false;
 
     public event PropertyZoneEvent OnAddPropertyZone;
     public event PropertyZoneEvent OnDeletePropertyZone;
@@ -157,8 +158,12 @@ namespace VeldeRen
     protected override void OnFormClosing(FormClosingEventArgs e)
     {
       base.OnFormClosing(e);
-      if (!e.Cancel && OnProperiesFormClosing != null)
+      // Raised once: Application.Exit sends closing again to a panel its owner already closed.
+      if (!e.Cancel && !mClosingRaised && OnProperiesFormClosing != null)
+      {
+        mClosingRaised = true;
         OnProperiesFormClosing(this);
+      }
     }
 
     private void pc_AddZoneClick(PropertyControl sender)
