@@ -147,6 +147,22 @@ namespace eDocStation.Tests
             t.Start();
         }
 
+        /// <summary>
+        /// Answers Mono's save dialog: the path into the file name box, then its button.
+        /// </summary>
+        private void AnswerFileDialog(string path, string button)
+        {
+            Answer(f => f.Modal, f =>
+            {
+                List<Control> all = new List<Control>();
+                Action<Control> walk = null;
+                walk = c => { all.Add(c); foreach (Control k in c.Controls) walk(k); };
+                walk(f);
+                all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.Enabled).Text = path;
+                all.OfType<Button>().First(b => b.Text.Contains(button)).PerformClick();
+            });
+        }
+
         private static int PdfPages(string path)
         {
             using (PdfDocument doc = PdfReader.Open(path, PdfDocumentOpenMode.Import)) return doc.PageCount;
@@ -270,20 +286,51 @@ namespace eDocStation.Tests
         [Fact]
         public void Save_button_asks_for_the_file_in_the_save_dialog()
         {
-            Open(Picture("a.png", 130, ImageFormat.Png), Picture("b.png", 140, ImageFormat.Png));
+            Open(Picture("a.png", 130, ImageFormat.Png));
             string target = Path.Combine(dir, "button.pdf");
-            // Mono's save dialog: the file name box, then its Save button.
-            Answer(f => f.Modal, f =>
-            {
-                List<Control> all = new List<Control>();
-                Action<Control> walk = null;
-                walk = c => { all.Add(c); foreach (Control k in c.Controls) walk(k); };
-                walk(f);
-                all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.Enabled).Text = target;
-                all.OfType<Button>().First(b => b.Text.Contains("Save")).PerformClick();
-            });
+            AnswerFileDialog(target, "Save");
             Call("ribBtnSave_Click", null, null);
-            Assert.Equal(2, PdfPages(target));
+            Assert.Equal(1, PdfPages(target));
+        }
+
+        [Fact]
+        public void External_save_writes_text_RTF_and_word_positions_from_OCR()
+        {
+            string page = Path.Combine(dir, "text.png");
+            using (Bitmap b = new Bitmap(900, 200))
+            {
+                using (Graphics g = Graphics.FromImage(b))
+                using (Font font = new Font("DejaVu Sans", 40))
+                {
+                    g.Clear(Color.White);
+                    g.DrawString("INVOICE 4711", font, Brushes.Black, 40, 60);
+                }
+                b.Save(page, ImageFormat.Png);
+            }
+            Open(page);
+            form.globalSettings.RunOCR = true;
+            ExternalCallDefinitions ec = Field<ScanDefinition>("CurrentScanDefinition").ExternalCall;
+            ec.Directory = dir;
+            ec.FileName = "ext";
+            ec.SaveFileMode = FileSaveMode.fsTextOnly;
+            try
+            {
+                ec.SaveFileFormat = FileSaveFormat.ffText;
+                Call("SaveAsFileExternal");
+                Assert.Contains("INVOICE 4711", File.ReadAllText(Path.Combine(dir, "ext_0.txt")));
+                ec.SaveFileFormat = FileSaveFormat.ffRTF;
+                Call("SaveAsFileExternal");
+                Assert.StartsWith("{\\rtf", File.ReadAllText(Path.Combine(dir, "ext_0.rtf")));
+                ec.SaveFileFormat = FileSaveFormat.ffPositions;
+                Call("SaveAsFileExternal");
+                string[] word = File.ReadAllLines(Path.Combine(dir, "ext_0.pos"))[0].Split(';');
+                Assert.Equal("INVOICE", word[4]);
+                Assert.True(int.Parse(word[0]) < int.Parse(word[2]) && int.Parse(word[1]) < int.Parse(word[3]));
+            }
+            finally
+            {
+                Field<Form>("frmOCR").Dispose();
+            }
         }
 
         [Fact]
