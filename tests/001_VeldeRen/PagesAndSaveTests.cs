@@ -38,6 +38,8 @@ namespace eDocStation.Tests
         public void Dispose()
         {
             form.Close();
+            // The window and the dialogs it showed (the program does not dispose them).
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
             form.Dispose();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
         }
