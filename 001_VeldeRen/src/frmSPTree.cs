@@ -170,7 +170,7 @@ namespace VeldeRen
             return mSettings.CreateSharePointAuthenticationOptions(IsSharePointOnlineUrl(siteUrl));
         }
 
-        private bool IsSharePointOnlineUrl(string siteUrl)
+        internal static bool IsSharePointOnlineUrl(string siteUrl)
         {
             Uri uri;
             if (!Uri.TryCreate(siteUrl, UriKind.Absolute, out uri))

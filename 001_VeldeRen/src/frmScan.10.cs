@@ -17,14 +17,7 @@ namespace VeldeRen
 
         private bool IsSharePointOnlineUrl(string siteUrl)
         {
-            Uri uri;
-            if (!Uri.TryCreate(siteUrl, UriKind.Absolute, out uri))
-                return false;
-
-            string host = uri.Host.ToLowerInvariant();
-            return host.EndsWith(".sharepoint.com") ||
-                   host.EndsWith(".sharepoint-df.com") ||
-                   host.Contains(".sharepoint.");
+            return frmSPTree.IsSharePointOnlineUrl(siteUrl);
         }
 
         /// <summary>
