@@ -29,14 +29,13 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
+using StandInScanner;
 
 namespace LorlevoWIAHelper
 {
     public static class WIAScanner
     {
-        public const string FeederVariable = "EDOC_SCANNER_FEEDER";
-        private static readonly string[] ImageExtensions = { ".bmp", ".gif", ".jpg", ".jpeg", ".png", ".tif", ".tiff" };
+        public const string FeederVariable = Feeder.FeederVariable;
 
         public static List<string> GetDevices()
         {
@@ -56,22 +55,14 @@ namespace LorlevoWIAHelper
             if (!Directory.Exists(destinationFolder))
                 throw new DirectoryNotFoundException("Destination folder doesn't exist: " + destinationFolder);
 
-            var pages = new List<string>();
-            if (Directory.Exists(folder))
-            {
-                pages = Directory.GetFiles(folder)
-                    .Where(f => ImageExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                    .OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToList();
-            }
-            if (!feeder && pages.Count > 1)
-                pages.RemoveRange(1, pages.Count - 1);
+            var pages = Feeder.Pages(folder, feeder);
 
             var stem = "WIA_" + DateTime.Now.Ticks + "_";
             var written = new List<string>();
             for (int i = 0; i < pages.Count; i++)
             {
                 var target = Path.Combine(destinationFolder, stem + (i + 1).ToString("0000") + ".png");
-                using (var page = DrawPage(pages[i], colorIntent, resolution))
+                using (var page = Feeder.Draw(pages[i], colorIntent == 2, colorIntent == 4, resolution, resolution))
                     page.Save(target, ImageFormat.Png);
                 written.Add(target);
             }
@@ -80,51 +71,7 @@ namespace LorlevoWIAHelper
 
         private static List<string> FeederFolders()
         {
-            var setting = Environment.GetEnvironmentVariable(FeederVariable);
-            if (String.IsNullOrEmpty(setting))
-                return new List<string>();
-            return setting.Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(f => f.TrimEnd('/', '\\')).ToList();
-        }
-
-        /// <summary>Redraws a feeder image as a scanned page in the colour intent and resolution.</summary>
-        private static Bitmap DrawPage(string file, int colorIntent, int resolution)
-        {
-            Bitmap page;
-            using (var paper = new Bitmap(file))
-            {
-                page = new Bitmap(paper.Width, paper.Height, PixelFormat.Format24bppRgb);
-                using (var g = Graphics.FromImage(page))
-                {
-                    g.Clear(Color.White);
-                    g.DrawImage(paper, 0, 0, paper.Width, paper.Height);
-                }
-            }
-
-            if (colorIntent == 2 || colorIntent == 4)
-            {
-                var rect = new Rectangle(0, 0, page.Width, page.Height);
-                var data = page.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-                var pixels = new byte[data.Stride * page.Height];
-                Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
-                for (int y = 0; y < page.Height; y++)
-                {
-                    for (int x = 0; x < page.Width; x++)
-                    {
-                        int i = y * data.Stride + x * 3;
-                        int level = (pixels[i] * 114 + pixels[i + 1] * 587 + pixels[i + 2] * 299) / 1000;
-                        if (colorIntent == 4)
-                            level = level < 128 ? 0 : 255;
-                        pixels[i] = pixels[i + 1] = pixels[i + 2] = (byte)level;
-                    }
-                }
-                Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
-                page.UnlockBits(data);
-            }
-
-            if (resolution > 0)
-                page.SetResolution(resolution, resolution);
-            return page;
+            return Feeder.Folders();
         }
     }
 }

@@ -13,6 +13,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using StandInScanner;
 using System.Runtime.InteropServices;
 
 namespace NTwain
@@ -21,7 +22,6 @@ namespace NTwain
 
     public class DataSource
     {
-        private static readonly string[] ImageExtensions = { ".bmp", ".gif", ".jpg", ".jpeg", ".png", ".tif", ".tiff" };
         private readonly TwainSession mSession;
 
         internal DataSource(TwainSession session, string name, string feederFolder)
@@ -82,16 +82,7 @@ namespace NTwain
 
         private List<string> FeederPages()
         {
-            var pages = new List<string>();
-            if (Directory.Exists(FeederFolder))
-            {
-                pages = Directory.GetFiles(FeederFolder)
-                    .Where(f => ImageExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                    .OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToList();
-            }
-            if (Capabilities.CapFeederEnabled.GetCurrent() == BoolType.False && pages.Count > 1)
-                pages.RemoveRange(1, pages.Count - 1);
-            return pages;
+            return Feeder.Pages(FeederFolder, Capabilities.CapFeederEnabled.GetCurrent() != BoolType.False);
         }
 
         /// <summary>Every step checks that the caller has not stepped the session down meanwhile.</summary>
@@ -147,7 +138,8 @@ namespace NTwain
         /// <summary>The page as a BMP file image, in the set pixel type and resolution.</summary>
         private byte[] ScanPage(string file)
         {
-            using (var page = PageImage.Draw(file, Capabilities.ICapPixelType.GetCurrent(),
+            using (var page = Feeder.Draw(file, Capabilities.ICapPixelType.GetCurrent() == PixelType.Gray,
+                Capabilities.ICapPixelType.GetCurrent() == PixelType.BlackWhite,
                 (float)Capabilities.ICapXResolution.GetCurrent(), (float)Capabilities.ICapYResolution.GetCurrent()))
             using (var ms = new MemoryStream())
             {
@@ -191,49 +183,6 @@ namespace NTwain
         {
             mCurrent = value;
             return ReturnCode.Success;
-        }
-    }
-
-    /// <summary>Redraws a feeder image as a scanned page.</summary>
-    internal static class PageImage
-    {
-        internal static Bitmap Draw(string file, PixelType pixelType, float xResolution, float yResolution)
-        {
-            Bitmap page;
-            using (var paper = new Bitmap(file))
-            {
-                page = new Bitmap(paper.Width, paper.Height, PixelFormat.Format24bppRgb);
-                using (var g = Graphics.FromImage(page))
-                {
-                    g.Clear(Color.White);
-                    g.DrawImage(paper, 0, 0, paper.Width, paper.Height);
-                }
-            }
-
-            if (pixelType == PixelType.Gray || pixelType == PixelType.BlackWhite)
-            {
-                var rect = new Rectangle(0, 0, page.Width, page.Height);
-                var data = page.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
-                var pixels = new byte[data.Stride * page.Height];
-                Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
-                for (int y = 0; y < page.Height; y++)
-                {
-                    for (int x = 0; x < page.Width; x++)
-                    {
-                        int i = y * data.Stride + x * 3;
-                        int level = (pixels[i] * 114 + pixels[i + 1] * 587 + pixels[i + 2] * 299) / 1000;
-                        if (pixelType == PixelType.BlackWhite)
-                            level = level < 128 ? 0 : 255;
-                        pixels[i] = pixels[i + 1] = pixels[i + 2] = (byte)level;
-                    }
-                }
-                Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
-                page.UnlockBits(data);
-            }
-
-            if (xResolution > 0 && yResolution > 0)
-                page.SetResolution(xResolution, yResolution);
-            return page;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace NTwain
     public class TwainSession : IEnumerable<DataSource>
     {
         /// <summary>Names the feeder folders of the stand-in sources.</summary>
-        public const string FeederVariable = "EDOC_SCANNER_FEEDER";
+        public const string FeederVariable = StandInScanner.Feeder.FeederVariable;
 
         private readonly TWIdentity mAppId;
         private readonly List<DataSource> mSources = new List<DataSource>();
@@ -60,15 +60,8 @@ namespace NTwain
 
             mHook = messageLoopHook;
             mSources.Clear();
-            var setting = Environment.GetEnvironmentVariable(FeederVariable);
-            if (!String.IsNullOrEmpty(setting))
-            {
-                foreach (var folder in setting.Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var trimmed = folder.TrimEnd('/', '\\');
-                    mSources.Add(new DataSource(this, Path.GetFileName(trimmed), trimmed));
-                }
-            }
+            foreach (var folder in StandInScanner.Feeder.Folders())
+                mSources.Add(new DataSource(this, Path.GetFileName(folder), folder));
             SetState(3);
             return ReturnCode.Success;
         }
