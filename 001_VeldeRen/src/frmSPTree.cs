@@ -570,6 +570,9 @@ namespace VeldeRen
                 if (sp.NodeType != SPNodeType.ntFolder && sp.NodeType != SPNodeType.ntLibrary) return; 
                 currentNode = e.Node;
                 pbWaitSite.Visible = true;
+                // Set before the folders arrive, as for a new site: a second AfterSelect of the
+                // same click (Mono raises one) does not start a second load.
+                sp.Explored = true;
                 FillLibs fDelegate = new FillLibs(FillSubFolders);
                 fDelegate.BeginInvoke(sp, new AsyncCallback(fillCallback), null);
             }
@@ -774,6 +777,7 @@ namespace VeldeRen
             sp2.Explored = true;
             sp2.Selected = false;
             sp2.ServerRelatedURL = nodeToAdd.ServerRelatedURL;
+            sp2.FolderURL = nodeToAdd.FolderURL;
             sp2.ServerURL = nodeToAdd.ServerURL;
             sp2.SiteURL = nodeToAdd.SiteURL;
             sp2.Title = nodeToAdd.Title;

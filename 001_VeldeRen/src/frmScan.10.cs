@@ -93,9 +93,14 @@ namespace VeldeRen
                 frmSPDocProperties frmProps = new frmSPDocProperties(result, SPS);
                 frmProps.ShowDialog(this);
             }
-            // A library that forces check-out leaves the new file checked out to this user.
+            // A library that forces check-out leaves every new file checked out to this user. The
+            // result names the last file only; the others lie beside it under their own names.
             if (result.FileCheckedOut)
-                SPS.CheckInItem(result.SiteURL, result.ServerRelatedDocURL, globalSettings.UseFormsAuthentication);
+            {
+                string folder = result.ServerRelatedDocURL.Substring(0, result.ServerRelatedDocURL.LastIndexOf('/') + 1);
+                foreach (ResultDocument doc in docs)
+                    SPS.CheckInItem(result.SiteURL, folder + new SPSNameHelper().GetSharePointFriendlyName(Path.GetFileNameWithoutExtension(doc.FilePath)) + Path.GetExtension(doc.FilePath), globalSettings.UseFormsAuthentication);
+            }
         }
 
         /// <summary>

@@ -424,9 +424,11 @@ namespace VeldeRen
             // Zones are replaced as a whole: the old list is cleared first, so saving with no
             // zones on screen clears every saved zone.
             globalSettings.SaveSettings();
+            // Home is selected before the zones tab is removed: Mono's TabControl cannot remove
+            // the selected tab.
+            tabControlMain.SelectedTab = tabHome5;
             DisplayTab(tabZones5, false);
             DisplayTab(tabImages5, true);
-            tabControlMain.SelectedTab = tabHome5;
         }
 
         private void rbtnCancelZones_Click(object sender, EventArgs e)
@@ -439,9 +441,9 @@ namespace VeldeRen
                     mainPicture.Controls.Remove(zc);
                 }
             }
+            tabControlMain.SelectedTab = tabHome5;
             DisplayTab(tabZones5, false);
             DisplayTab(tabImages5, true);
-            tabControlMain.SelectedTab = tabHome5;
         }
 
         private void ribbon1_ActiveTabChanged(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using eDocDefinitions;
 
@@ -48,9 +47,6 @@ namespace VeldeRen
             pageManager.OnProgress += pageManager_OnProgress;
             pageManager.ThumbnailLabelClick += PageManager_ThumbnailLabelClick;
         }
-
-        [DllImport("user32")]
-        private static extern bool SetForegroundWindow(IntPtr hWnd);
 
         private void frmScan_Load(object sender, EventArgs e)
         {
@@ -131,7 +127,7 @@ namespace VeldeRen
         }
         #endregion
 
-        #region Scan and save (their own issues)
+        #region Actions
         private void LoadActions()
         {
         }

@@ -178,14 +178,10 @@ namespace VeldeRen
                 }
 
                 // The upload is always a PDF named after the source file. For a source that is not
-                // a PDF, the server URL's extension is replaced with the source's own extension
-                // before the OCR property is set. For example, ".../scan.pdf" becomes
-                // ".../scan.tif".
+                // a PDF, the OCR property is set on that uploaded PDF.
                 string ext = Path.GetExtension(CurrentQuiteFile);
                 if (ext != ".pdf")
                 {
-                    int extPos = result.ServerRelatedDocURL.LastIndexOf(".");
-                    result.ServerRelatedDocURL = result.ServerRelatedDocURL.Substring(0, extPos) + ext;
                     SPS.SetDocumentOCRProperty(result, AuthFormsWebRequest);
                 }
 

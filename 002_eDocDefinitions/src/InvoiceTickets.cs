@@ -16,7 +16,7 @@ namespace eDocDefinitions
             set { mType = value; }
         }
         /// <summary>
-        /// Defaults to etUnknown until a type is assigned.
+        /// Defaults to None until a type is assigned.
         /// </summary>
         private InvoiceTicketType mType = InvoiceTicketType.None;
 

@@ -16,9 +16,6 @@ namespace LorlevoServerUtilities
 
         public string SettingsPath { get; private set; }
 
-        /// <summary>The licence key; none here.</summary>
-        public string LicenseKey { get { return null; } }
-
         /// <summary>The features the licence grants ("SP", "ZONE", ...); none here.</summary>
         public string AdditionalInfo { get { return ""; } }
 

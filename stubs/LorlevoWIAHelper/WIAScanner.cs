@@ -6,8 +6,6 @@
 // folder's name, and is that device's feeder.
 //
 // API:
-//   List<string> WIAScanner.GetDevices()
-//       the device ids, in setting order.
 //   List<string> WIAScanner.Scan(string deviceId, int colorIntent, int resolution, bool feeder,
 //                                bool duplex, string destinationFolder)
 //       scans from the device (a null or empty id means the first) and returns the full paths of
@@ -36,11 +34,6 @@ namespace LorlevoWIAHelper
     public static class WIAScanner
     {
         public const string FeederVariable = Feeder.FeederVariable;
-
-        public static List<string> GetDevices()
-        {
-            return FeederFolders().Select(f => Path.GetFileName(f)).ToList();
-        }
 
         public static List<string> Scan(string deviceId, int colorIntent, int resolution, bool feeder, bool duplex, string destinationFolder)
         {

@@ -2,7 +2,7 @@
 // (Microsoft.SharePoint) over the store folder of the SharePoint stand-in server: env var SPSTUB_STORE is the root
 // site's folder, a site is a folder with "_site.xml", a document library a folder directly in its site's folder with
 // "_list.xml" (<List Id="{guid}" .../>), folders are sub-folders. Site URLs are http://127.0.0.1:<SPSTUB_PORT>/<path>;
-// folder URLs are server-relative ("/sites/a/Documents/Sub").
+// folder URLs are site-relative ("Documents/Sub" in the site "/sites/a").
 
 using System;
 using System.IO;
@@ -47,7 +47,7 @@ namespace Microsoft.SharePoint
             url = url.TrimEnd('/');
             if (!Directory.Exists(FolderOf(url)))
                 throw new FileNotFoundException("There is no folder at '" + url + "'.");
-            return new SPFolder(url);
+            return new SPFolder(url.Substring(serverRelativeUrl.Length).TrimStart('/'));
         }
 
         internal static string FolderOf(string serverRelativeUrl)
@@ -74,7 +74,7 @@ namespace Microsoft.SharePoint
                 {
                     var file = Path.Combine(dir, "_list.xml");
                     if (File.Exists(file) && new Guid((string) XElement.Load(file).Attribute("Id")) == id)
-                        return new SPList(new SPFolder(webUrl + "/" + Path.GetFileName(dir)));
+                        return new SPList(new SPFolder(Path.GetFileName(dir)));
                 }
                 throw new ArgumentException("List does not exist: " + id);
             }

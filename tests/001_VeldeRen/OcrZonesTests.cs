@@ -300,6 +300,27 @@ namespace eDocStation.Tests
         }
 
         [Fact]
+        public void Save_zones_and_Cancel_leave_the_barcode_zones_tab_for_Home()
+        {
+            using (Session s = new Session())
+            {
+                s.Add(Page(s.Dir, "PAGE", new Point(100, 100)));
+                TabControl tabs = Field<TabControl>(s.Form, "tabControlMain");
+                foreach (string leave in new[] { "rbtnSaveZones_Click", "rbtnCancelZones_Click" })
+                {
+                    // Settings > Define barcode zones, one zone added, then the button.
+                    Call(s.Form, "FillZones");
+                    Assert.Same(Field<TabPage>(s.Form, "tabZones5"), tabs.SelectedTab);
+                    NoMessages(() => Call(s.Form, "rbtnAddZone_Click", null, EventArgs.Empty));
+                    Call(s.Form, leave, null, EventArgs.Empty);
+                    Assert.Same(Field<TabPage>(s.Form, "tabHome5"), tabs.SelectedTab);
+                    Assert.DoesNotContain(Field<TabPage>(s.Form, "tabZones5"), tabs.TabPages.Cast<TabPage>());
+                }
+                Assert.Single(s.Form.globalSettings.BarcodeZones);
+            }
+        }
+
+        [Fact]
         public void Separator_pages_split_five_pages_into_two_documents_on_save()
         {
             using (Session s = new Session())

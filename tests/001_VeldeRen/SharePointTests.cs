@@ -278,6 +278,125 @@ namespace eDocStation.Tests
         }
 
         [Fact]
+        public void One_file_per_page_into_a_library_that_forces_check_out_checks_in_every_file()
+        {
+            frmScan form = NewScan(3);
+            SharePointData target = Target("Contracts");
+            target.ListId = sp.ContractsId.ToString();
+            ManualSave(form, target, true, "deal.pdf");
+            for (int i = 1; i <= 3; i++)
+            {
+                XmlDocument item = new XmlDocument();
+                item.Load(StoreFile("Contracts/_item.deal_" + i + ".pdf.xml"));
+                Assert.Equal("None", item.DocumentElement.GetAttribute("CheckOutType"));
+            }
+            form.Dispose();
+        }
+
+        /// <summary>A click on a tree node as Mono gives it: the node is selected, then the click event.</summary>
+        private static void ClickNode(frmSPTree tree, TreeNode node)
+        {
+            node.TreeView.SelectedNode = node;
+            Call(tree, "treeLibs_NodeMouseClick", node.TreeView, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
+        }
+
+        [Fact]
+        public void A_click_on_a_library_lists_its_folders_once()
+        {
+            frmScan form = NewScan(0);
+            frmSPTree tree = new frmSPTree(form.globalSettings, true);
+            tree.Show();
+            TreeView treeLibs = Field<TreeView>(tree, "treeLibs");
+            Field<TextBox>(tree, "tbSiteURL").Text = sp.BaseUrl + "/";
+            Call(tree, "btnSiteOk_Click", null, EventArgs.Empty);
+            Func<TreeNode> lib = () => treeLibs.Nodes.Cast<TreeNode>().Where(n => n.Tag != null).SelectMany(n => n.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Text == "Documents");
+            for (int i = 0; i < 200 && (lib() == null || lib().Nodes.Count == 0); i++)
+            {
+                if (lib() != null && treeLibs.SelectedNode != lib()) ClickNode(tree, lib());
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            // Time for a second load to arrive, if one was started.
+            for (int i = 0; i < 20; i++) { Application.DoEvents(); Thread.Sleep(50); }
+            List<string> folders = lib().Nodes.Cast<TreeNode>().Select(n => n.Text).ToList();
+            Assert.Contains("Invoices", folders);
+            Assert.Equal(folders.Distinct().Count(), folders.Count);
+            tree.Close();
+            form.Dispose();
+        }
+
+        [Fact]
+        public void Save_to_a_favourite_folder_lands_in_that_folder()
+        {
+            frmScan form = NewScan(1);
+            int step = 0;
+            Func<Form, bool> answer = f =>
+            {
+                frmSPTree tree = f as frmSPTree;
+                if (tree != null)
+                {
+                    TreeView treeLibs = Field<TreeView>(tree, "treeLibs");
+                    TreeNode site = treeLibs.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Tag != null);
+                    TreeNode lib = site == null ? null : site.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Documents");
+                    TreeNode folder = lib == null ? null : lib.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Invoices");
+                    if (step == 0 && Field<Panel>(tree, "panelSite").Visible)
+                    {
+                        step = 1;
+                        Field<TextBox>(tree, "tbSiteURL").Text = sp.BaseUrl + "/";
+                        Call(tree, "btnSiteOk_Click", null, EventArgs.Empty);
+                    }
+                    else if (step == 1 && lib != null)
+                    {
+                        step = 2;
+                        ClickNode(tree, lib);
+                    }
+                    else if (step == 2 && folder != null)
+                    {
+                        step = 3;
+                        // The folder becomes a favourite, and the favourite is chosen.
+                        ClickNode(tree, folder);
+                        Call(tree, "btnAddToFavorites_Click", null, EventArgs.Empty);
+                        ClickNode(tree, treeLibs.Nodes.Find("Favorites", false)[0].Nodes[0]);
+                        Field<TextBox>(tree, "cbName").Text = "Favourite";
+                        Call(tree, "btnOk_Click", null, EventArgs.Empty);
+                    }
+                }
+                frmSPDocProperties props = f as frmSPDocProperties;
+                if (props != null && props.Visible && Field<WebView2>(props, "webView").Source != null)
+                {
+                    // The page's save click, then its close request.
+                    Field<WebView2>(props, "webView").CoreWebView2.RaiseWebMessageReceived("edocstation-save-clicked");
+                    Field<WebView2>(props, "webView").CoreWebView2.RaiseWindowCloseRequested();
+                }
+                return true;
+            };
+            using (Dialogs dialogs = new Dialogs(answer))
+            {
+                Call(form, "ribBtnSaveToSP_Click", null, EventArgs.Empty);
+                Assert.Empty(dialogs.Messages);
+            }
+            Assert.Equal(1, PdfPages(StoreFile("Shared Documents/Invoices/Favourite.pdf")));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void SharePoint_Online_modern_sign_in_completes_once_the_app_registration_is_set()
+        {
+            frmScan form = NewScan(0);
+            SharePointAuthenticationOptions options = new SharePointAuthenticationOptions
+            {
+                OnlineAuthenticationMode = SharePointOnlineAuthenticationMode.Modern,
+                CustomerAppRegistrationConfigured = true
+            };
+            using (Dialogs dialogs = new Dialogs())
+            {
+                Assert.True((bool)Call(form, "PrepareSharePointOnlineModernAuthenticationWithPrompt", options));
+                Assert.Empty(dialogs.Messages);
+            }
+            form.Dispose();
+        }
+
+        [Fact]
         public void Server_down_gives_the_error_message_and_no_file()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -299,13 +418,10 @@ namespace eDocStation.Tests
         [Fact]
         public void Quick_upload_rebuilds_an_image_as_PDF_and_sends_a_text_PDF_as_is()
         {
-            // The image came from the library (AutoUpload): its PDF goes beside it, and the image is
-            // marked as done (OCR); with Custom1 "Yes" the local source is deleted.
-            string tif = Image(".tif", "Quick 1");
-            using (WebClient web = new WebClient())
-                web.UploadData(sp.BaseUrl + "/Shared Documents/Archive/quick1.tif", "PUT", File.ReadAllBytes(tif));
+            // An image goes up as a PDF whose OCR field is set; with Custom1 "Yes" the local source
+            // is deleted.
             string source = Path.Combine(dir, "quick1.tif");
-            File.Move(tif, source);
+            File.Move(Image(".tif", "Quick 1"), source);
             SharePointData target = Target("Shared Documents/Archive");
             target.Custom1 = "Yes";
             using (Dialogs dialogs = new Dialogs())
@@ -314,7 +430,7 @@ namespace eDocStation.Tests
                 Assert.Empty(dialogs.Messages);
             }
             Assert.Equal(1, PdfPages(StoreFile("Shared Documents/Archive/quick1.pdf")));
-            Assert.Equal("1", Value("Shared Documents/Archive/quick1.tif", "OCR"));
+            Assert.Equal("1", Value("Shared Documents/Archive/quick1.pdf", "OCR"));
             Assert.False(File.Exists(source));
 
             // A PDF with text goes up unchanged; without Custom1 "Yes" the source stays.

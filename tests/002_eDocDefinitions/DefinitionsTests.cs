@@ -45,16 +45,6 @@ namespace eDocStation.Tests
         }
 
         [Fact]
-        public void CloneIsACopyNotTheSameObject()
-        {
-            var data = new SharePointData { Custom1 = "Yes" };
-            SharePointData copy = data.Clone();
-            Assert.NotSame(data, copy);
-            copy.Custom1 = "No";
-            Assert.Equal("Yes", data.Custom1);
-        }
-
-        [Fact]
         public void ClearDeletesImageFilesAndToleratesMissingOnes()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

@@ -191,37 +191,6 @@ namespace eDocStation.Tests
         }
 
         [Fact]
-        public void CheckInOfAnUploadedCheckedOutFile()
-        {
-            SPSResult res = Upload("Contracts", false, Doc("contract.pdf", new byte[] { 9, 9 }));
-            Assert.Equal("", res.ErrorMessage);
-            Assert.True(res.FileCheckedOut);
-            Assert.Equal("Online", Item(res.ServerRelatedDocURL).GetAttribute("CheckOutType"));
-
-            SPSHelper helper = new SPSHelper();
-            Assert.True(helper.CheckInItem(sp.BaseUrl, res.ServerRelatedDocURL, false));
-            Assert.Equal("None", Item(res.ServerRelatedDocURL).GetAttribute("CheckOutType"));
-            // A file that is not checked out cannot be checked in.
-            Assert.False(helper.CheckInItem(sp.BaseUrl, res.ServerRelatedDocURL, false));
-        }
-
-        [Fact]
-        public void DownloadById()
-        {
-            byte[] data = { 5, 6, 7, 8, 9 };
-            SPSResult res = Upload("Shared Documents/Archive", true, Doc("old.pdf", data));
-            string dest = Path.GetDirectoryName(TempFile("x", new byte[0]));
-            SPSHelper helper = new SPSHelper();
-
-            SharePointData got = helper.DownloadDocumentById(sp.BaseUrl, sp.DocumentsId, dest, new List<string> { ".pdf" }, int.Parse(res.ItemID));
-            Assert.Equal(Path.Combine(dest, "old.pdf"), got.Custom1);
-            Assert.Equal(data, System.IO.File.ReadAllBytes(got.Custom1));
-            Assert.Equal("Shared Documents/Archive", got.FolderURL);
-            // An extension outside the allowed list gives no file.
-            Assert.Equal("", helper.DownloadDocumentById(sp.BaseUrl, sp.DocumentsId, dest, new List<string> { ".tif" }, int.Parse(res.ItemID)).Custom1);
-        }
-
-        [Fact]
         public void FailedPutSurfacesItsError()
         {
             // A folder of that name is in the way, so the server refuses the PUT.

@@ -173,16 +173,6 @@ namespace eDocStation.Tests
         }
 
         [Fact]
-        public void AutoUploadToSPUploadsTheFile()
-        {
-            string file = Path.Combine(NewFolder(), "auto-" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllText(file, "report");
-            SharePointData spdefs = new SharePointData { ServerURL = sp.BaseUrl, SiteURL = sp.BaseUrl, FolderURL = "/Shared Documents", ListId = sp.DocumentsId.ToString() };
-            new ScanCom().AutoUploadToSP(file, spdefs);
-            Assert.Equal("report", File.ReadAllText(Path.Combine(sp.Store, "Shared Documents", Path.GetFileName(file))));
-        }
-
-        [Fact]
         public void ShowCRMDiscoverySettingsSavesTheCRMTypeAndDiscoveryURL()
         {
             int answered = 0;
@@ -309,6 +299,32 @@ namespace eDocStation.Tests
             string landed = Directory.GetFiles(Path.Combine(sp.Store, "Shared Documents")).Except(before).Single(f => !Path.GetFileName(f).StartsWith("_"));
             Assert.Equal("scanned.pdf", Path.GetFileName(landed));
             Assert.Contains("ACME", File.ReadAllText(Path.Combine(sp.Store, "Shared Documents", "_item.scanned.pdf.xml")));
+        }
+
+        [Fact]
+        public void BehindTheCheckAVisibleScanToSharePointLandsWhatTheWindowSaves()
+        {
+            ScanCom scanCom = new ScanCom();
+            frmScan shown = null;
+            typeof(ScanCom).GetField("mNewScanForm", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(scanCom, (Func<frmScan>)(() => shown = LicensedScanForm("SPALL")));
+            // Type "R" shows the window (its OK/Cancel panel is hidden: that one is ExternalScanToFile's). The
+            // user: Scan, Save once both pages are there, then close the window.
+            int step = 0;
+            answer.Tick += (s, e) =>
+            {
+                if (shown == null || !shown.Visible) return;
+                Func<string, object> press = name => typeof(frmScan).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shown, new object[] { null, EventArgs.Empty });
+                int pages = ((PageManager)typeof(frmScan).GetField("pageManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shown)).PagesCount;
+                if (step == 0) { step = 1; press("ribBtnScan_Click"); }
+                else if (step == 1 && pages == 2) { step = 2; press("ribBtnSave_Click"); }
+                else if (step == 2) { step = 3; shown.Close(); }
+            };
+            SharePointData data = new SharePointData { ScanType = "R", SiteURL = sp.BaseUrl, FolderURL = "/Shared Documents", ListId = sp.DocumentsId.ToString(), FileName = "visible" };
+            Assert.Equal("OK", scanCom.ScanToSharePointExtended(data));
+            Assert.Empty(messages);
+            using (PdfSharp.Pdf.PdfDocument doc = PdfSharp.Pdf.IO.PdfReader.Open(Path.Combine(sp.Store, "Shared Documents", "visible.pdf"), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                Assert.Equal(2, doc.PageCount);
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace eDocStation.Tests
         {
             string html = host.Render(Page, "ListId=" + ListId + "&type=S", LicState.REGISTERED);
             Assert.Equal("http://127.0.0.1:45004/sites/a", Hidden(html, "tbSite"));
-            Assert.Equal("%2fsites%2fa%2fShared+Documents", Hidden(html, "tbFolder"));
+            Assert.Equal("Shared+Documents", Hidden(html, "tbFolder"));
             Assert.Equal(ListId, Hidden(html, "tbListId"));
             Assert.Equal("S", Hidden(html, "tbScanType"));
             Assert.DoesNotContain("TRIAL VERSION", html);
@@ -57,7 +57,7 @@ namespace eDocStation.Tests
         {
             string html = host.Render(Page, "ListId=" + ListId + "&type=M&rootfolder=" +
                 HttpUtility.UrlEncode("/sites/a/Shared Documents/Sub"), LicState.TRIAL);
-            Assert.Equal("%2fsites%2fa%2fShared+Documents%2fSub", Hidden(html, "tbFolder"));
+            Assert.Equal("Shared+Documents%2fSub", Hidden(html, "tbFolder"));
             Assert.Equal("M", Hidden(html, "tbScanType"));
             Assert.Contains("TRIAL VERSION", html);
         }

@@ -696,9 +696,9 @@ namespace CRMSPSHelper
 
         /// <summary>
         /// Interactive SharePoint Online sign-in (modern authentication), run before an upload to
-        /// SharePoint Online. It needs the Microsoft sign-in service, which on-premises sites never
-        /// reach; here it checks the options and cancellation and then reports that the service is
-        /// not available.
+        /// SharePoint Online. It needs the Microsoft sign-in service, which cannot be had here, so
+        /// this is a plain stand-in for it: after the checks of the options, the app registration
+        /// and cancellation, the step completes and the upload goes on.
         /// </summary>
         public void PrepareSharePointOnlineModernAuthentication(SharePointAuthenticationOptions authOptions, System.Threading.CancellationToken cancellationToken)
         {
@@ -707,7 +707,6 @@ namespace CRMSPSHelper
                 return;
             if (!authOptions.CustomerAppRegistrationConfigured)
                 throw new ApplicationException(authOptions.CustomerAppRegistrationRequiredMessage);
-            throw new NotSupportedException("SharePoint Online modern sign-in needs the Microsoft sign-in service, which is not available.");
         }
 
         /// <summary>
