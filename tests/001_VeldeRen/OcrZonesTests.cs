@@ -306,13 +306,23 @@ namespace eDocStation.Tests
             {
                 s.Add(Page(s.Dir, "PAGE", new Point(100, 100)));
                 TabControl tabs = Field<TabControl>(s.Form, "tabControlMain");
-                foreach (string leave in new[] { "rbtnSaveZones_Click", "rbtnCancelZones_Click" })
+                foreach (string leave in new[] { "rbtnSaveZones5", "rbtnCancelZones5" })
                 {
                     // Settings > Define barcode zones, one zone added, then the button.
-                    Call(s.Form, "FillZones");
+                    NoMessages(() => Call(s.Form, "ribBtnSettings_Click", null, EventArgs.Empty), f =>
+                    {
+                        Field<CheckBox>(f, "cbDefineZones").Checked = true;
+                        Field<Button>(f, "btnOK").PerformClick();
+                    });
+                    Application.DoEvents();
                     Assert.Same(Field<TabPage>(s.Form, "tabZones5"), tabs.SelectedTab);
                     NoMessages(() => Call(s.Form, "rbtnAddZone_Click", null, EventArgs.Empty));
-                    Call(s.Form, leave, null, EventArgs.Empty);
+                    // A click gives the button, which lies on the zones tab, the focus first.
+                    Button button = Field<Button>(s.Form, leave);
+                    button.Focus();
+                    Application.DoEvents();
+                    button.PerformClick();
+                    Application.DoEvents();
                     Assert.Same(Field<TabPage>(s.Form, "tabHome5"), tabs.SelectedTab);
                     Assert.DoesNotContain(Field<TabPage>(s.Form, "tabZones5"), tabs.TabPages.Cast<TabPage>());
                 }

@@ -293,11 +293,16 @@ namespace eDocStation.Tests
             form.Dispose();
         }
 
-        /// <summary>A click on a tree node as Mono gives it: the node is selected, then the click event.</summary>
+        /// <summary>A mouse click on a tree node: button down and up on it.</summary>
         private static void ClickNode(frmSPTree tree, TreeNode node)
         {
-            node.TreeView.SelectedNode = node;
-            Call(tree, "treeLibs_NodeMouseClick", node.TreeView, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
+            node.EnsureVisible();
+            Application.DoEvents();
+            Point p = new Point(node.Bounds.Left + 2, node.Bounds.Top + node.Bounds.Height / 2);
+            MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+            down.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+            up.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
         }
 
         [Fact]
