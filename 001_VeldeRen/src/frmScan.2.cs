@@ -424,8 +424,8 @@ namespace VeldeRen
             // Zones are replaced as a whole: the old list is cleared first, so saving with no
             // zones on screen clears every saved zone.
             globalSettings.SaveSettings();
-            // Home is selected before the zones tab is removed: Mono's TabControl cannot remove
-            // the selected tab.
+            // Home is selected before the zones tab is removed: under Mono, removing the selected
+            // tab while this button on it has the focus fails.
             tabControlMain.SelectedTab = tabHome5;
             DisplayTab(tabZones5, false);
             DisplayTab(tabImages5, true);

@@ -149,6 +149,72 @@ namespace eDocStation.Tests
             return new SharePointData { ServerURL = siteUrl ?? sp.BaseUrl, SiteURL = siteUrl ?? sp.BaseUrl, FolderURL = folder, ListId = sp.DocumentsId.ToString() };
         }
 
+        /// <summary>A mouse click on a tree node: button down and up on it.</summary>
+        private static void ClickNode(frmSPTree tree, TreeNode node)
+        {
+            node.EnsureVisible();
+            Application.DoEvents();
+            Point p = new Point(node.Bounds.Left + 2, node.Bounds.Top + node.Bounds.Height / 2);
+            MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+            down.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+            up.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+        }
+
+        /// <summary>
+        /// The main window's Save to SharePoint: in the tree the site is added and its library
+        /// "Documents" opened, then choose picks from its folder Invoices; the document properties
+        /// page is answered with its save click and close request, as the browser would send them.
+        /// Returns the page's URL.
+        /// </summary>
+        private string SaveThroughTree(frmScan form, Action<frmSPTree, TreeView, TreeNode> choose)
+        {
+            int step = 0;
+            string editUrl = null;
+            Func<Form, bool> answer = f =>
+            {
+                frmSPTree tree = f as frmSPTree;
+                if (tree != null)
+                {
+                    TreeView treeLibs = Field<TreeView>(tree, "treeLibs");
+                    TreeNode site = treeLibs.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Tag != null);
+                    TreeNode lib = site == null ? null : site.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Documents");
+                    TreeNode folder = lib == null ? null : lib.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Invoices");
+                    if (step == 0 && Field<Panel>(tree, "panelSite").Visible)
+                    {
+                        step = 1;
+                        Field<TextBox>(tree, "tbSiteURL").Text = sp.BaseUrl + "/";
+                        Call(tree, "btnSiteOk_Click", null, EventArgs.Empty);
+                    }
+                    else if (step == 1 && lib != null)
+                    {
+                        step = 2;
+                        ClickNode(tree, lib);
+                    }
+                    else if (step == 2 && folder != null)
+                    {
+                        step = 3;
+                        choose(tree, treeLibs, folder);
+                    }
+                }
+                frmSPDocProperties props = f as frmSPDocProperties;
+                if (props != null && editUrl == null && Field<WebView2>(props, "webView").Source != null)
+                {
+                    WebView2 web = Field<WebView2>(props, "webView");
+                    editUrl = web.Source.ToString();
+                    web.CoreWebView2.RaiseWebMessageReceived("edocstation-save-clicked");
+                    web.CoreWebView2.RaiseWindowCloseRequested();
+                }
+                return true;
+            };
+            using (Dialogs dialogs = new Dialogs(answer))
+            {
+                Call(form, "ribBtnSaveToSP_Click", null, EventArgs.Empty);
+                Assert.Empty(dialogs.Messages);
+            }
+            return editUrl;
+        }
+
         private static void ManualSave(frmScan form, SharePointData target, bool perPage, string name, params ExternalProperty[] props)
         {
             form.SPData = target;
@@ -201,53 +267,13 @@ namespace eDocStation.Tests
             pages[0].PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Customer name", Value = "Contoso", Destination = PropertyDestination.pdSharePoint });
             pages[1].PropertiesCollection.Properties.Add(new ExternalProperty { Name = "Amount", Value = "12", PropType = PropertyType.ptNumber, Destination = PropertyDestination.pdSharePoint });
 
-            // The tree: add the site, open the library, pick its folder Invoices, name the file.
-            int step = 0;
-            string editUrl = null;
-            Func<Form, bool> answer = f =>
+            // The tree: pick the library's folder Invoices, name the file.
+            string editUrl = SaveThroughTree(form, (tree, treeLibs, folder) =>
             {
-                frmSPTree tree = f as frmSPTree;
-                if (tree != null)
-                {
-                    TreeView treeLibs = Field<TreeView>(tree, "treeLibs");
-                    TreeNode site = treeLibs.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Tag != null);
-                    TreeNode lib = site == null ? null : site.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Documents");
-                    TreeNode folder = lib == null ? null : lib.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Invoices");
-                    if (step == 0 && Field<Panel>(tree, "panelSite").Visible)
-                    {
-                        step = 1;
-                        Field<TextBox>(tree, "tbSiteURL").Text = sp.BaseUrl + "/";
-                        Call(tree, "btnSiteOk_Click", null, EventArgs.Empty);
-                    }
-                    else if (step == 1 && lib != null)
-                    {
-                        step = 2;
-                        treeLibs.SelectedNode = lib;
-                    }
-                    else if (step == 2 && folder != null)
-                    {
-                        step = 3;
-                        treeLibs.SelectedNode = folder;
-                        Field<TextBox>(tree, "cbName").Text = "Scan: 3 pages";
-                        Call(tree, "btnOk_Click", null, EventArgs.Empty);
-                    }
-                }
-                frmSPDocProperties props = f as frmSPDocProperties;
-                if (props != null && editUrl == null)
-                {
-                    // The page's save click, then its close request, as the browser would send them.
-                    WebView2 web = Field<WebView2>(props, "webView");
-                    editUrl = web.Source.ToString();
-                    web.CoreWebView2.RaiseWebMessageReceived("edocstation-save-clicked");
-                    web.CoreWebView2.RaiseWindowCloseRequested();
-                }
-                return true;
-            };
-            using (Dialogs dialogs = new Dialogs(answer))
-            {
-                Call(form, "ribBtnSaveToSP_Click", null, EventArgs.Empty);
-                Assert.Empty(dialogs.Messages);
-            }
+                treeLibs.SelectedNode = folder;
+                Field<TextBox>(tree, "cbName").Text = "Scan: 3 pages";
+                Call(tree, "btnOk_Click", null, EventArgs.Empty);
+            });
 
             // The name made SharePoint-friendly, the format of the settings (pdf).
             string url = "Shared Documents/Invoices/Scan 3 pages.pdf";
@@ -293,18 +319,6 @@ namespace eDocStation.Tests
             form.Dispose();
         }
 
-        /// <summary>A mouse click on a tree node: button down and up on it.</summary>
-        private static void ClickNode(frmSPTree tree, TreeNode node)
-        {
-            node.EnsureVisible();
-            Application.DoEvents();
-            Point p = new Point(node.Bounds.Left + 2, node.Bounds.Top + node.Bounds.Height / 2);
-            MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
-            MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
-            down.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
-            up.Invoke(node.TreeView, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
-        }
-
         [Fact]
         public void A_click_on_a_library_lists_its_folders_once()
         {
@@ -334,52 +348,15 @@ namespace eDocStation.Tests
         public void Save_to_a_favourite_folder_lands_in_that_folder()
         {
             frmScan form = NewScan(1);
-            int step = 0;
-            Func<Form, bool> answer = f =>
+            SaveThroughTree(form, (tree, treeLibs, folder) =>
             {
-                frmSPTree tree = f as frmSPTree;
-                if (tree != null)
-                {
-                    TreeView treeLibs = Field<TreeView>(tree, "treeLibs");
-                    TreeNode site = treeLibs.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Tag != null);
-                    TreeNode lib = site == null ? null : site.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Documents");
-                    TreeNode folder = lib == null ? null : lib.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "Invoices");
-                    if (step == 0 && Field<Panel>(tree, "panelSite").Visible)
-                    {
-                        step = 1;
-                        Field<TextBox>(tree, "tbSiteURL").Text = sp.BaseUrl + "/";
-                        Call(tree, "btnSiteOk_Click", null, EventArgs.Empty);
-                    }
-                    else if (step == 1 && lib != null)
-                    {
-                        step = 2;
-                        ClickNode(tree, lib);
-                    }
-                    else if (step == 2 && folder != null)
-                    {
-                        step = 3;
-                        // The folder becomes a favourite, and the favourite is chosen.
-                        ClickNode(tree, folder);
-                        Call(tree, "btnAddToFavorites_Click", null, EventArgs.Empty);
-                        ClickNode(tree, treeLibs.Nodes.Find("Favorites", false)[0].Nodes[0]);
-                        Field<TextBox>(tree, "cbName").Text = "Favourite";
-                        Call(tree, "btnOk_Click", null, EventArgs.Empty);
-                    }
-                }
-                frmSPDocProperties props = f as frmSPDocProperties;
-                if (props != null && props.Visible && Field<WebView2>(props, "webView").Source != null)
-                {
-                    // The page's save click, then its close request.
-                    Field<WebView2>(props, "webView").CoreWebView2.RaiseWebMessageReceived("edocstation-save-clicked");
-                    Field<WebView2>(props, "webView").CoreWebView2.RaiseWindowCloseRequested();
-                }
-                return true;
-            };
-            using (Dialogs dialogs = new Dialogs(answer))
-            {
-                Call(form, "ribBtnSaveToSP_Click", null, EventArgs.Empty);
-                Assert.Empty(dialogs.Messages);
-            }
+                // The folder becomes a favourite, and the favourite is chosen.
+                ClickNode(tree, folder);
+                Call(tree, "btnAddToFavorites_Click", null, EventArgs.Empty);
+                ClickNode(tree, treeLibs.Nodes.Find("Favorites", false)[0].Nodes[0]);
+                Field<TextBox>(tree, "cbName").Text = "Favourite";
+                Call(tree, "btnOk_Click", null, EventArgs.Empty);
+            });
             Assert.Equal(1, PdfPages(StoreFile("Shared Documents/Invoices/Favourite.pdf")));
             form.Dispose();
         }
