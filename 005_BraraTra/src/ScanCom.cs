@@ -39,7 +39,8 @@ namespace BraraTra
     public enum IObjectSafetyRetVals : uint
     {
         S_OK = 0x00000000,
-        E_NOINTERFACE = 0x80004004
+        E_NOINTERFACE = 0x80004002,
+        E_FAIL = 0x80004005
     }
 
     /// <summary>
@@ -194,6 +195,18 @@ namespace BraraTra
 
                     if (string.IsNullOrEmpty(serverURL1))
                     {
+                        // Nothing is attached: the scanned files go, and so does the window.
+                        foreach (ResultDocument resFile in resFiles)
+                        {
+                            try
+                            {
+                                System.IO.File.Delete(resFile.FilePath);
+                            }
+                            catch
+                            {
+                            }
+                        }
+                        frm.Dispose();
                         return "NODISCOVERY";
                     }
 
@@ -217,6 +230,9 @@ namespace BraraTra
                                 retry = frm.ShowCRMDiscoverySettings();
                                 break;
                             }
+                            // A file that could not be attached is reported, even when later files are.
+                            if (res != "OK")
+                                mLastScanResult.ErrorMessage = res;
 
                             frmProgress.ShowProgress(progressMax, progressMax);
                             Application.DoEvents();
@@ -230,9 +246,13 @@ namespace BraraTra
                     }
 
                 } while (retry);
+                frm.Dispose();
 
                 entProps = this.NormalizeCRMEntityProperties(resFiles);
-                res = crmcreator.SetEntityProperties(serverURL1, serverURL2, orgName, entity, new Guid(entityID), entProps);
+                // An earlier error (the discovery settings cancelled) is not replaced by this result.
+                string propertiesResult = crmcreator.SetEntityProperties(serverURL1, serverURL2, orgName, entity, new Guid(entityID), entProps);
+                if (res == "OK")
+                    res = propertiesResult;
 
                 foreach (ResultDocument resFile in resFiles)
                 {
@@ -298,7 +318,9 @@ namespace BraraTra
                         break;
                 }
 
-                return frm.ExternalScanToFile(scanType == "1", filePath, filePrefix, callerID, fsm, fsf, additionalData, inputFiles);
+                string result = frm.ExternalScanToFile(scanType == "1", filePath, filePrefix, callerID, fsm, fsf, additionalData, inputFiles);
+                frm.Dispose();
+                return result;
             }
             catch (Exception e)
             {
@@ -335,6 +357,7 @@ namespace BraraTra
                     }
                     if (string.IsNullOrEmpty(serverURL1))
                     {
+                        frmScanCRM.Dispose();
                         return "NODISCOVERY";
                     }
                     try
@@ -385,7 +408,10 @@ namespace BraraTra
                     CRMAnnotationBase.AnnotationBase crmcreator = (CRMAnnotationBase.AnnotationBase)asm.CreateInstance("CRMAnnotationCreator.AnnotationCreator");
                     crmcreator.OnGetCRMCredentials += new CRMAnnotationBase.GetCRMCredentialsEvent(crmcreator_OnGetCRMCredentials);
 
-                    res = crmcreator.SetEntityProperties(serverURL1, serverURL2, orgName, entity, new Guid(entityID), entProps);
+                    // The upload's error is not replaced by this result.
+                    string propertiesResult = crmcreator.SetEntityProperties(serverURL1, serverURL2, orgName, entity, new Guid(entityID), entProps);
+                    if (res == "OK")
+                        res = propertiesResult;
                 }
             }
             catch (Exception ex)
@@ -465,6 +491,7 @@ namespace BraraTra
                 resFiles = frm.ExternalScan(multi, false, true, "CRM", null, null);
 
                 bool useFormsAuth = frm.globalSettings.UseFormsAuthentication;
+                frm.Dispose();
 
                 foreach (ResultDocument resFile in resFiles)
                 {
@@ -726,16 +753,19 @@ namespace BraraTra
 
         #region IObjectSafety Members
 
+        // The control downloads, uploads and writes files at paths its caller names, so it claims
+        // no safety for untrusted callers or data: the browser's zone settings decide whether a
+        // page may script it.
         public IObjectSafetyRetVals GetInterfaceSafetyOptions(ref Guid riid, out IObjectSafetyOpts supportedOpts, out IObjectSafetyOpts enabledOpts)
         {
-            supportedOpts = IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_CALLER | IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            enabledOpts = IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_CALLER | IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            supportedOpts = 0;
+            enabledOpts = 0;
             return IObjectSafetyRetVals.S_OK;
         }
 
         public IObjectSafetyRetVals SetInterfaceSafetyOptions(ref Guid riid, IObjectSafetyOpts optsMask, IObjectSafetyOpts enabledOpts)
         {
-            return IObjectSafetyRetVals.S_OK;
+            return (optsMask & enabledOpts) == 0 ? IObjectSafetyRetVals.S_OK : IObjectSafetyRetVals.E_FAIL;
         }
         #endregion
     }

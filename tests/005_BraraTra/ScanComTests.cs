@@ -339,6 +339,37 @@ namespace eDocStation.Tests
             Assert.Single(Directory.GetFiles(note).Where(f => Path.GetFileName(f) != "note.txt"));
             Assert.True(File.Exists(Path.Combine(Record("account", Account), "properties.txt")));
         }
+
+        [Fact]
+        public void BehindTheCheckAFailedAttachOrUploadIsReportedThoughThePropertiesAreWritten()
+        {
+            ScanCom scanCom = new ScanCom();
+            typeof(ScanCom).GetField("mNewScanForm", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(scanCom, (Func<frmScan>)(() => LicensedScanForm("CRM")));
+            // The record's notes cannot be made (a file stands in their place): the attach fails.
+            File.WriteAllText(Path.Combine(Record("account", Account), "notes"), "");
+            Assert.NotEqual("OK", scanCom.ScanToCRMAnnotation("S", "http://crm.local/disco", "", "org1", "account", Account.ToString()));
+            Assert.True(File.Exists(Path.Combine(Record("account", Account), "properties.txt")));
+
+            // The record's SharePoint location is a library that does not exist: the upload fails.
+            Guid other = Guid.NewGuid();
+            Directory.CreateDirectory(Record("contact", other));
+            File.WriteAllLines(Path.Combine(Record("contact", other), "sharepoint.txt"), new[] { "WebURL=" + sp.BaseUrl, "FolderURL=/Missing" });
+            Assert.NotEqual("OK", scanCom.ScanToCRM2016("S", "http://crm.local/disco", "", "org1", "contact", other.ToString(), "http://crm.local/c"));
+            Assert.True(File.Exists(Path.Combine(Record("contact", other), "properties.txt")));
+        }
         #endregion
+
+        [Fact]
+        public void ScanComClaimsNoSafetyForUntrustedCallersOrData()
+        {
+            IObjectSafety safety = new ScanCom();
+            Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
+            IObjectSafetyOpts supported, enabled;
+            safety.GetInterfaceSafetyOptions(ref dispatch, out supported, out enabled);
+            Assert.Equal((IObjectSafetyOpts)0, supported | enabled);
+            Assert.NotEqual(IObjectSafetyRetVals.S_OK, safety.SetInterfaceSafetyOptions(ref dispatch,
+                IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_CALLER, IObjectSafetyOpts.INTERFACESAFE_FOR_UNTRUSTED_CALLER));
+        }
     }
 }
