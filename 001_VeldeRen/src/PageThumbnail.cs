@@ -228,13 +228,14 @@ namespace VeldeRen
         }
 
         /// <summary>
-        /// Overwrites the file in place. A null or empty path is skipped.
+        /// Overwrites the file in place. A null or empty path is skipped. The image is read from a
+        /// copy of the file's bytes, so the file itself is not held open while it is saved over.
         /// </summary>
         private void RotateImage(string sPath)
         {
             if (!string.IsNullOrEmpty(sPath))
             {
-                using (Image imageOcr = Image.FromFile(sPath))
+                using (Image imageOcr = Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(sPath))))
                 {
                     imageOcr.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     imageOcr.Save(sPath);
@@ -278,8 +279,8 @@ namespace VeldeRen
 
         private void btnPageProperties_Click(object sender, EventArgs e)
         {
-            frmPageProperties frm = new frmPageProperties(Page);
-            frm.ShowDialog(this);
+            using (frmPageProperties frm = new frmPageProperties(Page))
+                frm.ShowDialog(this);
         }
 
         /// <summary>
@@ -288,7 +289,8 @@ namespace VeldeRen
         /// </summary>
         private void lblInfo_Click(object sender, EventArgs e)
         {
-            ImageClick(this, e);
+            if (ImageClick != null)
+                ImageClick(this, e);
 
             if (LabelClick != null)
                 LabelClick(this, null);

@@ -38,10 +38,11 @@ namespace VeldeRen
         private XferMech _activeTransferMechanism = XferMech.Native;
         private readonly System.Timers.Timer _completedTimer = new System.Timers.Timer();
         /// <summary>
-        /// One timestamp for the controller's lifetime keeps every page of every scan by this
-        /// instance under the same name stem; only the page index differs.
+        /// One timestamp per scan keeps every page of that scan under the same name stem; only the
+        /// page index differs. A later scan by the same instance gets a later stem, so its pages
+        /// neither overwrite the earlier ones nor sort before them.
         /// </summary>
-        private readonly string _fileCode = DateTime.Now.Ticks.ToString();
+        private string _fileCode = DateTime.Now.Ticks.ToString();
 
         public string ProcessResult { get; private set; } = "";
         public string CriticalError { get; private set; } = "";
@@ -93,6 +94,8 @@ namespace VeldeRen
             _transferStarted = false;
             _closeRequested = false;
             _pageCount = 0;
+            _fileCode = DateTime.Now.Ticks.ToString();
+            ProcessResult = "";
 
             try
             {
@@ -136,7 +139,8 @@ namespace VeldeRen
 
                 WaitForScanToFinish();
                 WriteToLog("RunTwain End. Pages received: " + _pageCount);
-                return true;
+                // A transfer error, or a page that could not be saved, left its message here.
+                return ProcessResult == "";
             }
             catch (Exception ex)
             {
@@ -158,6 +162,7 @@ namespace VeldeRen
             _closeRequested = false;
             _completed = false;
             _pageCount = 0;
+            _fileCode = DateTime.Now.Ticks.ToString();
             _completionSource = new TaskCompletionSource<bool>();
 
             try
@@ -655,21 +660,24 @@ namespace VeldeRen
 
                 if (image != null)
                 {
-                    // The index is taken before the increment, so numbering starts at 0000 while
-                    // the logged page number starts at 1. Indexes above 9999 are not padded and
-                    // become five digits.
-                    var listNumber = _pageCount.ToString();
-                    while (listNumber.Length < 4)
-                        listNumber = "0" + listNumber;
+                    // Disposed also when the save fails, so a file transfer's source is let go.
+                    using (image)
+                    {
+                        // The index is taken before the increment, so numbering starts at 0000 while
+                        // the logged page number starts at 1. Indexes above 9999 are not padded and
+                        // become five digits.
+                        var listNumber = _pageCount.ToString();
+                        while (listNumber.Length < 4)
+                            listNumber = "0" + listNumber;
 
-                    _pageCount++;
-                    // Example: page index 7 with prefix "doc" and ticks 638000000000000000 gives
-                    // "doc_6380000000000000000007.jpg". The ticks and the index are joined with no
-                    // separator, so file names sort in page order within one run.
-                    string fullName = Path.Combine(_filePath, _prefix + "_" + _fileCode + listNumber + ".jpg");
-                    image.Save(fullName, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    WriteToLog("Saved transferred page " + _pageCount + ": " + fullName);
-                    image.Dispose();
+                        _pageCount++;
+                        // Example: page index 7 with prefix "doc" and ticks 638000000000000000 gives
+                        // "doc_6380000000000000000007.jpg". The ticks and the index are joined with no
+                        // separator, so file names sort in page order within one run.
+                        string fullName = Path.Combine(_filePath, _prefix + "_" + _fileCode + listNumber + ".jpg");
+                        image.Save(fullName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        WriteToLog("Saved transferred page " + _pageCount + ": " + fullName);
+                    }
                 }
             }
             catch (Exception ex)
@@ -922,11 +930,11 @@ namespace VeldeRen
             {
                 try
                 {
-                    // ForceStepDown(3) stops at the DSM-open level; if the earlier Close failed,
-                    // the DSM may still be loaded when _twain is dropped.
+                    // If the earlier Close failed, ForceStepDown(2) closes what is still open, the
+                    // DSM included, before _twain is dropped.
                     if (_twain.State > 2)
                     {
-                        _twain.ForceStepDown(3);
+                        _twain.ForceStepDown(2);
                         WriteToLog("--Twain ForceStepDown");
                     }
                 }

@@ -67,15 +67,17 @@ namespace VeldeRen
 
 		private void btnOk_Click(object sender, EventArgs e)
 		{
-			KeyValuePair<string, LorlevoLanguage> item1 = (KeyValuePair<string, LorlevoLanguage>)cbLanguage1.SelectedItem;
-			KeyValuePair<string, LorlevoLanguage> item2 = (KeyValuePair<string, LorlevoLanguage>)cbLanguage2.SelectedItem;
+			// A box with no selection (its saved language is no longer installed) keeps the saved
+			// language.
+			KeyValuePair<string, LorlevoLanguage>? item1 = (KeyValuePair<string, LorlevoLanguage>?)cbLanguage1.SelectedItem;
+			KeyValuePair<string, LorlevoLanguage>? item2 = (KeyValuePair<string, LorlevoLanguage>?)cbLanguage2.SelectedItem;
 
-			mSettings.OCRLanguageWL1 = item1.Value;
+			mSettings.OCRLanguageWL1 = item1?.Value ?? mSettings.OCRLanguageWL1;
 
 			// With the second language turned off, both slots store the first. That equality is
 			// how Load recognizes single-language mode next time.
-			if (cbUseSecond.Checked) mSettings.OCRLanguageWL2 = item2.Value;
-			else mSettings.OCRLanguageWL2 = item1.Value;
+			if (cbUseSecond.Checked) mSettings.OCRLanguageWL2 = item2?.Value ?? mSettings.OCRLanguageWL2;
+			else mSettings.OCRLanguageWL2 = mSettings.OCRLanguageWL1;
 
 			// Saved before the dialog returns OK.
 			mSettings.SaveSettings();

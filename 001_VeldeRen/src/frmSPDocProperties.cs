@@ -58,7 +58,17 @@ namespace VeldeRen
 
         private async void frmSPDocProperties_Load(object sender, System.EventArgs e)
         {
-            await this.webView.EnsureCoreWebView2Async();
+            try
+            {
+                await this.webView.EnsureCoreWebView2Async();
+            }
+            catch (Exception ex)
+            {
+                // Without the browser runtime there is nothing to show.
+                MessageBox.Show(ex.Message, "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.Close();
+                return;
+            }
             this.webView.CoreWebView2.WebMessageReceived += this.CoreWebView2_WebMessageReceived;
             this.webView.CoreWebView2.WindowCloseRequested += this.CoreWebView2_WindowCloseRequested;
             this.webView.NavigationCompleted += this.webView_NavigationCompleted;
@@ -106,7 +116,10 @@ namespace VeldeRen
 
                         function isSaveElement(el) {
                             while (el && el !== document) {
-                                var text = ((el.innerText || el.value || el.getAttribute('aria-label') || el.title || '') + '').toLowerCase();
+                                // Only a control or a leaf element is read for its text: a container's
+                                // text holds every label inside it, the Save button's too.
+                                var control = /^(BUTTON|A|INPUT)$/.test(el.tagName) || el.getAttribute('role') === 'button' || !el.children.length;
+                                var text = control ? ((el.innerText || el.value || el.getAttribute('aria-label') || el.title || '') + '').toLowerCase() : '';
                                 var id = ((el.id || '') + '').toLowerCase();
                                 var name = ((el.name || '') + '').toLowerCase();
                                 if (text.indexOf('save') >= 0 || id.indexOf('save') >= 0 || name.indexOf('save') >= 0 || id.indexOf('diidiosaveitem') >= 0) {
@@ -170,10 +183,10 @@ namespace VeldeRen
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            // Only a close requested by the user, or one that follows a detected save, is allowed
-            // through. Every other close is cancelled, and the timer shows the window again 100 ms
-            // later.
-            if (!mAllowCloseAfterSave && e.CloseReason != CloseReason.UserClosing)
+            // A close with no reason (not the user's, nor Windows', the owner's or the
+            // application's) is allowed through only after a detected save. It is cancelled
+            // otherwise, and the timer shows the window again 100 ms later.
+            if (!mAllowCloseAfterSave && e.CloseReason == CloseReason.None)
             {
                 e.Cancel = true;
                 mRestoreTimer.Stop();

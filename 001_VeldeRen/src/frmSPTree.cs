@@ -381,6 +381,8 @@ namespace VeldeRen
         public void ShowSPError()
         {
             pbWaitSite.Visible = false;
+            // A folder load disabled the tree; the site panel keeps it disabled while it is shown.
+            if (!panelSite.Visible) HideSitePanel();
             MessageBox.Show(spError, "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
@@ -573,6 +575,10 @@ namespace VeldeRen
                 // Set before the folders arrive, as for a new site: a second AfterSelect of the
                 // same click (Mono raises one) does not start a second load.
                 sp.Explored = true;
+                // The load fills currentNode from lstLibs, so nothing else may be selected or
+                // refreshed until it is done (FillTreeNodes or ShowSPError enable them again).
+                treeLibs.Enabled = false;
+                toolStrip1.Enabled = false;
                 FillLibs fDelegate = new FillLibs(FillSubFolders);
                 fDelegate.BeginInvoke(sp, new AsyncCallback(fillCallback), null);
             }
@@ -734,6 +740,8 @@ namespace VeldeRen
             Application.DoEvents();
             for (int j = curnode.Nodes.Count - 1; j >= 0; j--) curnode.Nodes.RemoveAt(j);
             currentNode = curnode;
+            treeLibs.Enabled = false;
+            toolStrip1.Enabled = false;
             FillLibs fd;
             if(sp.NodeType==SPNodeType.ntSite)
                 fd = new FillLibs(FillSiteLibraries);

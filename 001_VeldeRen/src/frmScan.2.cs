@@ -336,9 +336,9 @@ namespace VeldeRen
 
         private void ribOCRLanguage_Click(object sender, EventArgs e)
         {
-            frmOCRRLangSelector langSelect = new frmOCRRLangSelector(globalSettings);
-            if (langSelect.ShowDialog() == DialogResult.OK)
-                FillSettings();
+            using (frmOCRRLangSelector langSelect = new frmOCRRLangSelector(globalSettings))
+                if (langSelect.ShowDialog() == DialogResult.OK)
+                    FillSettings();
         }
 
         private void rbtnAddZone_Click(object sender, EventArgs e)

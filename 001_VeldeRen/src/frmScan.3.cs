@@ -19,9 +19,10 @@ namespace VeldeRen
 		private void LoadOCRZoneTemplate(ZoneTemplateSource source, string templateName, string templateFileName, string templatePath = null)
 		{
 			// The early return skips reloading only when source, name and file name all match the
-			// loaded template and no explicit folder is given; passing a folder always forces a
-			// fresh load from disk.
-			if (string.IsNullOrEmpty(templatePath) && source == ZonalOCRTemlateDef.Source && templateName == ZonalOCRTemlateDef.TemplateName && templateFileName == ZonalOCRTemlateDef.TemplateFileName) return;
+			// loaded template, its document was loaded, and no explicit folder is given; passing a
+			// folder always forces a fresh load from disk.
+			if (string.IsNullOrEmpty(templatePath) && source == ZonalOCRTemlateDef.Source && templateName == ZonalOCRTemlateDef.TemplateName && templateFileName == ZonalOCRTemlateDef.TemplateFileName
+				&& ZonalOCRTemlateDef.CurrentZOCRTemplate?.DocumentElement != null) return;
 			
 			ZonalOCRTemlateDef.TemplateFileName = templateFileName;
 			ZonalOCRTemlateDef.TemplateName = templateName;

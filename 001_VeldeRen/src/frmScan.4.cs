@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceModel;
@@ -262,9 +263,8 @@ namespace VeldeRen
                 frmDocProperties.Close();
                 frmDocProperties = null;
                 
-                // The template name is placed straight into the XPath expression, so a name
-                // containing a double quote makes the query invalid.
-                XmlNode rn = reNode.SelectSingleNode("TEMPLATE[NAME=\"" + templateName + "\"]");
+                // The template is found by comparing NAME's text, so any name, quotes included, works.
+                XmlNode rn = reNode.SelectNodes("TEMPLATE").Cast<XmlNode>().FirstOrDefault(t => t["NAME"] != null && t["NAME"].InnerText == templateName);
                 if (rn != null)
                 {
                     reNode.RemoveChild(rn);
@@ -276,7 +276,7 @@ namespace VeldeRen
 
             if (updateRecent)
             { 
-                XmlNode xmlNode = reNode.SelectSingleNode("TEMPLATE[NAME=\"" + templateName + "\"]");
+                XmlNode xmlNode = reNode.SelectNodes("TEMPLATE").Cast<XmlNode>().FirstOrDefault(t => t["NAME"] != null && t["NAME"].InnerText == templateName);
                 // An already listed template is not moved or updated; only new names are appended.
                 if (xmlNode == null)
                 {
@@ -640,10 +640,9 @@ namespace VeldeRen
                 {
                     pWait.Visible = false;
                 }
-                // The counter j advances once per file written, so the value returned is one less
-                // than the number of files created when every page succeeded; on early failure the
-                // raw count j is returned instead.
-                return j - 1;
+                // The counter j advances once per file written, so it is the number of files created,
+                // also on an early failure.
+                return j;
             }
         }
 

@@ -182,23 +182,25 @@ namespace VeldeRen
 
             //start read
             SortedList<string, string> result = new SortedList<string, string>();
-            StreamReader inputCSV = new StreamReader(globalSettings.InvoiceTicketsCSV);
-            while (!inputCSV.EndOfStream)
+            using (StreamReader inputCSV = new StreamReader(globalSettings.InvoiceTicketsCSV))
             {
-                string[] cols = inputCSV.ReadLine().Split(',');
-                string ticket = cols[2];
-                string invoice = cols[3];
-                if (!string.IsNullOrEmpty(invoice))
+                while (!inputCSV.EndOfStream)
                 {
-                    while (invoice.Length < 8) invoice = "0" + invoice;
-                    try
+                    string[] cols = inputCSV.ReadLine().Split(',');
+                    string ticket = cols[2];
+                    string invoice = cols[3];
+                    if (!string.IsNullOrEmpty(invoice))
                     {
-                        // Each ticket is kept only once; a duplicate ticket key makes Add throw,
-                        // the exception is ignored and the first row is kept.
-                        result.Add(ticket, invoice);
-                    }
-                    catch { }
+                        while (invoice.Length < 8) invoice = "0" + invoice;
+                        try
+                        {
+                            // Each ticket is kept only once; a duplicate ticket key makes Add throw,
+                            // the exception is ignored and the first row is kept.
+                            result.Add(ticket, invoice);
+                        }
+                        catch { }
 
+                    }
                 }
             }
 
@@ -217,30 +219,32 @@ namespace VeldeRen
 
             //start read
             Dictionary<string, List<string>> result = new Dictionary<string, List<string>>();
-            StreamReader inputCSV = new StreamReader(globalSettings.InvoiceTicketsCSV);
-            while (!inputCSV.EndOfStream)
+            using (StreamReader inputCSV = new StreamReader(globalSettings.InvoiceTicketsCSV))
             {
-                string[] cols = inputCSV.ReadLine().Split(',');
-                string ticket = cols[2].Trim();
-                string invoice = cols[3].Trim();
+                while (!inputCSV.EndOfStream)
+                {
+                    string[] cols = inputCSV.ReadLine().Split(',');
+                    string ticket = cols[2].Trim();
+                    string invoice = cols[3].Trim();
                
 
-                // Rows that have an empty ticket or an empty invoice are skipped entirely.
-                if (!string.IsNullOrEmpty(invoice) && !string.IsNullOrEmpty(ticket))
-                {
-                    while (invoice.Length < 8) invoice = "0" + invoice;
-
-                    // One invoice can have many tickets, so the tickets are collected in a list
-                    // for each padded invoice number.
-                    if (result.ContainsKey(invoice))
-                        result[invoice].Add(ticket);
-                    else
+                    // Rows that have an empty ticket or an empty invoice are skipped entirely.
+                    if (!string.IsNullOrEmpty(invoice) && !string.IsNullOrEmpty(ticket))
                     {
-                        List<string> tickets = new List<string>();
-                        tickets.Add(ticket);
-                        result.Add(invoice, tickets);
-                    }                    
-                }              
+                        while (invoice.Length < 8) invoice = "0" + invoice;
+
+                        // One invoice can have many tickets, so the tickets are collected in a list
+                        // for each padded invoice number.
+                        if (result.ContainsKey(invoice))
+                            result[invoice].Add(ticket);
+                        else
+                        {
+                            List<string> tickets = new List<string>();
+                            tickets.Add(ticket);
+                            result.Add(invoice, tickets);
+                        }                    
+                    }              
+                }
             }
 
             return result;
@@ -815,42 +819,44 @@ namespace VeldeRen
 
             cbInvoiceNo.Items.Clear();
             List<string> result = new List<string>();
-            StreamReader inputCSV = new StreamReader( globalSettings.InvoiceTicketsCSV);
-            while (!inputCSV.EndOfStream)
+            using (StreamReader inputCSV = new StreamReader( globalSettings.InvoiceTicketsCSV))
             {
-                // Column 2 holds the ticket and column 3 the invoice. A line with fewer than four
-                // fields throws, and the caller turns that into a null result. The split is a
-                // plain comma split, so quoted fields that contain commas are broken apart.
-                string[] cols = inputCSV.ReadLine().Split(',');
-                string t = "";
-                if (bInvoice)
-                    t = cols[3];
-                else
-                    t = cols[2];
-
-
-                if (!string.IsNullOrEmpty(t))
+                while (!inputCSV.EndOfStream)
                 {
+                    // Column 2 holds the ticket and column 3 the invoice. A line with fewer than four
+                    // fields throws, and the caller turns that into a null result. The split is a
+                    // plain comma split, so quoted fields that contain commas are broken apart.
+                    string[] cols = inputCSV.ReadLine().Split(',');
+                    string t = "";
                     if (bInvoice)
-                    {
-                        while (t.Length < 8) t = "0" + t;
-                    }
+                        t = cols[3];
                     else
+                        t = cols[2];
+
+
+                    if (!string.IsNullOrEmpty(t))
                     {
-                        // When a recognition region is used, a leading "TC" is removed from ticket
-                        // numbers before matching. The combo box shows the number with "TC" put
-                        // back, so a manually chosen ticket number carries "TC".
-                        if (globalSettings.InvoiceTicketsUseRegion)
+                        if (bInvoice)
                         {
-                            if (t.StartsWith("TC"))
-                                t = t.Substring(2);
+                            while (t.Length < 8) t = "0" + t;
                         }
-                    }
-                    // Duplicates are dropped, and the list is sorted after reading so the combo
-                    // box and the match order stay stable.
-                    if (!result.Contains(t))
-                    {                       
-                        result.Add(t);
+                        else
+                        {
+                            // When a recognition region is used, a leading "TC" is removed from ticket
+                            // numbers before matching. The combo box shows the number with "TC" put
+                            // back, so a manually chosen ticket number carries "TC".
+                            if (globalSettings.InvoiceTicketsUseRegion)
+                            {
+                                if (t.StartsWith("TC"))
+                                    t = t.Substring(2);
+                            }
+                        }
+                        // Duplicates are dropped, and the list is sorted after reading so the combo
+                        // box and the match order stay stable.
+                        if (!result.Contains(t))
+                        {                       
+                            result.Add(t);
+                        }
                     }
                 }
             }

@@ -940,6 +940,7 @@ namespace VeldeRen
             {
                 string b = pages[0].Barcode;
                 l.Add(pages[0]);
+                bool addSeparatly = false;
                 for (int i = 1; i < pages.Count; i++)
                 {
 
@@ -958,10 +959,7 @@ namespace VeldeRen
                     else
                     {
                         // In the other mode each page without a barcode becomes a document of its
-                        // own. addSeparatly is declared inside the loop, so it is always false
-                        // when the barcode branch tests it. A barcoded page after such a page
-                        // therefore starts a new set only if its barcode differs from b.
-                        bool addSeparatly = false;
+                        // own, so a barcoded page after such a page always starts a new set.
                         if (String.IsNullOrEmpty(pages[i].Barcode))
                         {
                             if (l.Count > 0)
@@ -979,6 +977,7 @@ namespace VeldeRen
                                 l = new List<PageObject>();
                                 res.Add(l);
                                 b = pages[i].Barcode;
+                                addSeparatly = false;
                             }
                             l.Add(pages[i]);
                         }

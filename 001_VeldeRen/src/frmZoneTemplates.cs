@@ -317,7 +317,7 @@ public class frmZoneTemplates : Form
             }
             else
             {
-                  if (tbName.Text.Trim().Length < 3)
+                  if (tbName.Text.Trim().Length < 4)
                   {
                         MessageBox.Show(lngErrorTemplateName.Text, "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return;

@@ -132,6 +132,9 @@ namespace eDocStation.Tests
                     Page(dir, "t3", "TICKET TC2001", 100), Page(dir, "t4", "TICKET TC3001", 100));
                 Assert.Equal(0, w.Pages.PagesCount);
                 Assert.Equal("4", Field<Label>(w.Form, "lblTicketsCount").Text);
+                // Each read lets the CSV go, so it can be written between the steps.
+                string csv = w.Form.globalSettings.InvoiceTicketsCSV;
+                File.AppendAllText(csv, "");
 
                 w.Load("btnLoadInvoices_Click", Page(dir, "i1", "INVOICE 00001001", 100), Page(dir, "i2", "INVOICE 00002002", 100));
                 Assert.Equal("2", Field<Label>(w.Form, "lblInvoiceCount").Text);
@@ -148,6 +151,15 @@ namespace eDocStation.Tests
                 Assert.Equal(1, Field<int>(w.Form, "iNotRecognizedInvoices"));
                 Assert.Contains(w.Messages, m => m.Contains("Documents saved: 2") && m.EndsWith(": 1"));
                 Assert.Equal("0", Field<Label>(w.Form, "lblInvoiceCount").Text);
+                // The pairing's read, checked at once (the save above leaves time for a collection).
+                typeof(frmScan).GetMethod("SortInvoicesTickets", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w.Form, new object[] { false });
+                File.AppendAllText(csv, "");
+
+                // A row of fewer than four fields: the CSV cannot be read, and it is let go as well.
+                File.AppendAllText(csv, "short\n");
+                w.Load("btnLoadTickets_Click", Page(dir, "t5", "TICKET TC1001", 100));
+                Assert.Contains("Cannot read csv file", w.Messages);
+                File.AppendAllText(csv, "");
             }
         }
 

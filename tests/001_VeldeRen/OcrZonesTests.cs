@@ -235,6 +235,19 @@ namespace eDocStation.Tests
                 Assert.Equal(new List<string> { s.Text("lngOCRFileNotExist") + " http://www.docvendor.example." }, messages);
                 Assert.Empty(results);
                 Assert.Empty(Directory.GetFiles(s.Dir, "*.pdf"));
+
+                // Only the second language's file is missing: an external text save says so too.
+                File.WriteAllText(s.Form.globalSettings.OCRDataPath + "eng.traineddata", "");
+                s.Form.globalSettings.OCRLanguageWL2 = LorlevoLanguage.wl_GERMAN;
+                ExternalCallDefinitions ec = Field<ScanDefinition>(s.Form, "CurrentScanDefinition").ExternalCall;
+                ec.Directory = s.Dir;
+                ec.FileName = "ext";
+                ec.SaveFileMode = FileSaveMode.fsTextOnly;
+                ec.SaveFileFormat = FileSaveFormat.ffText;
+                Assert.Equal(new List<string> { s.Text("lngOCRFileNotExist") + " http://www.lorlevo.com." },
+                    Dialogs(() => Assert.Equal(0, Call(s.Form, "SaveAsFileExternal"))));
+                Assert.Empty(Directory.GetFiles(s.Dir, "ext*"));
+                Field<Form>(s.Form, "frmOCR").Dispose();
             }
         }
 
@@ -262,6 +275,11 @@ namespace eDocStation.Tests
                 Assert.Equal(LorlevoLanguage.wl_ENGLISH, s.Form.globalSettings.OCRLanguageWL1);
                 Assert.Equal(LorlevoLanguage.wl_GERMAN, csSettings.LoadSettings(s.Form.globalSettings.SettingsPath).OCRLanguageWL2);
                 Assert.Equal("English, German", s.Text("rblblOCRLanguages5"));
+
+                // A saved language that is no longer installed leaves its box empty; OK keeps it.
+                s.Form.globalSettings.OCRLanguageWL1 = LorlevoLanguage.wl_FRENCH;
+                NoMessages(() => Call(s.Form, "ribOCRLanguage_Click", null, EventArgs.Empty), f => Call(f, "btnOk_Click", null, EventArgs.Empty));
+                Assert.Equal(LorlevoLanguage.wl_FRENCH, csSettings.LoadSettings(s.Form.globalSettings.SettingsPath).OCRLanguageWL1);
             }
         }
 

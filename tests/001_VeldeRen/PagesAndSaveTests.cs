@@ -318,7 +318,7 @@ namespace eDocStation.Tests
             try
             {
                 ec.SaveFileFormat = FileSaveFormat.ffText;
-                Call("SaveAsFileExternal");
+                Assert.Equal(1, Call("SaveAsFileExternal"));
                 Assert.Contains("INVOICE 4711", File.ReadAllText(Path.Combine(dir, "ext_0.txt")));
                 ec.SaveFileFormat = FileSaveFormat.ffRTF;
                 Call("SaveAsFileExternal");
@@ -374,7 +374,7 @@ namespace eDocStation.Tests
             settings.BarcodeSeparator = true;
             Assert.Equal("A,-,A|B", sets("A,-,A,B", false, ".pdf"));
             settings.PageWithoutBarcode = ActionPageWithoutBarcode.apwbSaveSeparately;
-            Assert.Equal("A|-,A|B", sets("A,-,A,B", false, ".pdf"));
+            Assert.Equal("A|-|A|B", sets("A,-,A,B", false, ".pdf"));
         }
 
         [Fact]

@@ -201,6 +201,33 @@ namespace eDocStation.Tests
             File.WriteAllText(Path.Combine(dir, "left.jpg"), "x");
             ((IDisposable)create(dir)).Dispose();
             Assert.Empty(Directory.GetFiles(dir));
+
+            // Two scans by one controller: the second's pages come after the first's.
+            Feeders(new[] { 100, 120 });
+            string folder = Path.Combine(dir, "twice");
+            Directory.CreateDirectory(folder);
+            TwainSettings settings = TwainSettings.Load(Path.Combine(dir, "TwainSettings.xml"));
+            settings.Dpi = 100;
+            settings.Feeder = true;
+            using (IDisposable twain = (IDisposable)Activator.CreateInstance(controller, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { form, form.globalSettings.ScanDriverSettings, folder, "scan", false, false, "feeder", settings, false }, null))
+            {
+                MethodInfo run = controller.GetMethod("RunTwain");
+                Assert.True((bool)run.Invoke(twain, null));
+                Assert.True((bool)run.Invoke(twain, null));
+            }
+            Assert.Equal(4, Directory.GetFiles(folder).Length);
+        }
+
+        [Fact]
+        public void A_page_the_TWAIN_scanner_cannot_transfer_ends_the_scan_with_its_error()
+        {
+            form.globalSettings.ScanDriverSettings.ScanProtocol = ScanProtocolType.spTWAIN;
+            Feeders(new[] { 100, 120 });
+            File.WriteAllText(Path.Combine(dir, "feeder", "page1.png"), "not an image");
+            Press("ribBtnScan_Click");
+            Assert.Equal(0, Pages.PagesCount);
+            Assert.StartsWith("TWAIN transfer error: Cannot read feeder page", Assert.Single(messages));
         }
     }
 }

@@ -149,9 +149,17 @@ namespace eDocStation.Tests
             return new SharePointData { ServerURL = siteUrl ?? sp.BaseUrl, SiteURL = siteUrl ?? sp.BaseUrl, FolderURL = folder, ListId = sp.DocumentsId.ToString() };
         }
 
-        /// <summary>A mouse click on a tree node: button down and up on it.</summary>
+        /// <summary>
+        /// A mouse click on a tree node: button down and up on it, once the tree takes clicks
+        /// again (a disabled tree takes none; the user waits).
+        /// </summary>
         private static void ClickNode(frmSPTree tree, TreeNode node)
         {
+            for (int i = 0; i < 100 && !node.TreeView.Enabled; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
             node.EnsureVisible();
             Application.DoEvents();
             Point p = new Point(node.Bounds.Left + 2, node.Bounds.Top + node.Bounds.Height / 2);
@@ -358,6 +366,31 @@ namespace eDocStation.Tests
                 Call(tree, "btnOk_Click", null, EventArgs.Empty);
             });
             Assert.Equal(1, PdfPages(StoreFile("Shared Documents/Invoices/Favourite.pdf")));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void A_folder_clicked_while_another_loads_does_not_take_its_subfolders()
+        {
+            frmScan form = NewScan(1);
+            TreeNode invoices = null, archive = null;
+            SaveThroughTree(form, (tree, treeLibs, folder) =>
+            {
+                invoices = folder;
+                archive = folder.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "Archive");
+                ClickNode(tree, invoices);
+                ClickNode(tree, archive);
+                for (int i = 0; i < 100 && (!treeLibs.Enabled || Field<PictureBox>(tree, "pbWaitSite").Visible); i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
+                treeLibs.SelectedNode = invoices;
+                Field<TextBox>(tree, "cbName").Text = "Loaded";
+                Call(tree, "btnOk_Click", null, EventArgs.Empty);
+            });
+            Assert.Equal(new[] { "2024" }, invoices.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            Assert.Empty(archive.Nodes);
             form.Dispose();
         }
 
