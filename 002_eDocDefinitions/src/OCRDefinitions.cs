@@ -76,7 +76,7 @@ namespace eDocDefinitions
         public static string[] supportedLanguages = new string[]
         {
             "ENGLISH",
-            "AFRIKAANS",
+            "AFRICAANS",
             "ALBANIAN",
             "ARABIC",
             "AZERBAIJANI",

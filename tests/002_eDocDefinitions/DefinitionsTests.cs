@@ -21,6 +21,9 @@ namespace eDocStation.Tests
             Assert.Equal("UNKNOWN", OCR.FileNameToLanguage("xyz.traineddata"));
             Assert.Equal("UNKNOWN", OCR.FileNameToLanguage(".eng"));
             Assert.Equal(LorlevoLanguage.wl_ENGLISH, OCR.StringToLanguage("UNKNOWN"));
+            // Every listed language maps to its own value.
+            foreach (string name in OCR.supportedLanguages)
+                Assert.Equal(name, OCR.LanguageToString(OCR.StringToLanguage(name)));
         }
 
         [Fact]
