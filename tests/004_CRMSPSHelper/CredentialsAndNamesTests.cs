@@ -19,8 +19,8 @@ namespace eDocStation.Tests
         {
             SPSNameHelper hlp = new SPSNameHelper();
             string name = new string('x', 200);
-            Assert.Equal(122, hlp.GetSharePointFriendlyName(name, 100).Length);
-            Assert.Equal(58, hlp.GetSharePointFriendlyName(name, 200).Length);
+            Assert.Equal(123, hlp.GetSharePointFriendlyName(name, 100).Length);
+            Assert.Equal(59, hlp.GetSharePointFriendlyName(name, 200).Length);
             Assert.Throws<ApplicationException>(() => hlp.GetSharePointFriendlyName(name, 259));
         }
 

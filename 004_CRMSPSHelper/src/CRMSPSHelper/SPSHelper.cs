@@ -654,6 +654,9 @@ namespace CRMSPSHelper
                         // done.
                         while (tryCount < 2)
                         {
+                            // Cleared for each pass, so an earlier pass's or document's failure is
+                            // not taken for this one's.
+                            authData.ErrorMessage = "";
                             SetDocumentPropertiesAndFillResultInfo(resInfo, authData, doc.PropertiesCollection, formsAuthentication);
                             // ErrorMessage here is authData's, set only by the outer catch or an
                             // authentication failure in SetDocumentPropertiesAndFillResultInfo.

@@ -55,10 +55,10 @@ namespace CRMSPSHelper
             {
                 throw new ApplicationException("Current path is too long for importing into SharePoint");
             }
-            // Cuts to one less than the space left, so 59 gives 58 characters. The loop after this
-            // strips any dot or space the cut exposed at the end.
+            // Cuts to the space left, so 59 gives 59 characters, as many as a name that fits. The
+            // loop after this strips any dot or space the cut exposed at the end.
             if (result.Length > maxLenthAvaliable)
-                result = result.Substring(0, maxLenthAvaliable - 1).Trim();
+                result = result.Substring(0, maxLenthAvaliable).Trim();
 
             while (startEndRegex.IsMatch(result)) result = startEndRegex.Replace(result, string.Empty);
             return result;
