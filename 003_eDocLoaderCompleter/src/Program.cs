@@ -45,24 +45,27 @@ namespace eDocLoaderCompleter
         {
             try
             {
-                Runspace runspace = RunspaceFactory.CreateRunspace();
-                runspace.Open();
-                PowerShell pipeline = PowerShell.Create();
-                pipeline.Runspace = runspace;
-                pipeline.AddScript(scriptText);
-                pipeline.AddCommand("Out-String");
-
-                // Out-String folds the whole pipeline output into text, which is split back into
-                // lines below.
-                var results = pipeline.Invoke();
-                runspace.Close();
-
-                foreach (PSObject obj in results)
+                // Both are released also when opening or invoking throws.
+                using (Runspace runspace = RunspaceFactory.CreateRunspace())
+                using (PowerShell pipeline = PowerShell.Create())
                 {
-                    System.IO.StringReader reader = new System.IO.StringReader(obj.ToString());
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
-                        lstResult.Add(line);
+                    runspace.Open();
+                    pipeline.Runspace = runspace;
+                    pipeline.AddScript(scriptText);
+                    pipeline.AddCommand("Out-String");
+
+                    // Out-String folds the whole pipeline output into text, which is split back into
+                    // lines below.
+                    var results = pipeline.Invoke();
+                    runspace.Close();
+
+                    foreach (PSObject obj in results)
+                    {
+                        System.IO.StringReader reader = new System.IO.StringReader(obj.ToString());
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
+                            lstResult.Add(line);
+                    }
                 }
             }
             catch (Exception ex)
