@@ -62,8 +62,9 @@ namespace VeldeRen
         private void btnDelete_Click(object sender, EventArgs e)
         {
             // The delete button sits inside the zone control, so its parent is the zone being
-            // removed.
+            // removed, and released.
             mainPicture.Controls.Remove((sender as Control).Parent);
+            (sender as Control).Parent.Dispose();
         }
 
         private void SetUILanguage()
@@ -419,6 +420,7 @@ namespace VeldeRen
                     Rectangle rect = new Rectangle(zc.Left, zc.Top, zc.Width, zc.Height);
                     globalSettings.BarcodeZones.Add(rect);
                     mainPicture.Controls.Remove(zc);
+                    zc.Dispose();
                 }
             }
             // Zones are replaced as a whole: the old list is cleared first, so saving with no
@@ -439,6 +441,7 @@ namespace VeldeRen
                 {
                     ZoneControl zc = mainPicture.Controls[i] as ZoneControl;
                     mainPicture.Controls.Remove(zc);
+                    zc.Dispose();
                 }
             }
             tabControlMain.SelectedTab = tabHome5;

@@ -556,6 +556,7 @@ namespace VeldeRen
                     string l2 = globalSettings.OCRDataPath + eDocDefinitions.OCR.GetLanguageName(globalSettings.OCRLanguageWL2) + ".traineddata";
                     if (!File.Exists(l1) || !File.Exists(l2))
                     {
+                        frmOCR.Hide();
                         MessageBox.Show(lngOCRFileNotExist.Text + " http://www.lorlevo.com.",
                             "The eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return 0;

@@ -489,6 +489,8 @@ namespace VeldeRen
             }
             catch (Exception ex)
             {
+                // The load disabled the actions; they are given back so that it can be tried again.
+                panelInvoiceTicketActions.Enabled = true;
                 MessageBox.Show("Process failed. Error: " + ex.Message, "eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             CalcIntermediateLibraryDocsCount();
@@ -502,6 +504,7 @@ namespace VeldeRen
             }
             catch (Exception ex)
             {
+                panelInvoiceTicketActions.Enabled = true;
                 MessageBox.Show("Process failed. Error: " + ex.Message, "eDocStation", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             CalcIntermediateLibraryDocsCount();
