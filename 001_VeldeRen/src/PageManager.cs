@@ -217,7 +217,7 @@ namespace VeldeRen
         /// Builds every thumbnail anew from Pages (after the list or the page labels were changed
         /// from outside).
         /// </summary>
-        public void ReloadThumnails()
+        public void ReloadThumbnails()
         {
             mSelectedPages.RemoveAll(p => !mPages.Contains(p));
             if (mCurrentPage != null && !mPages.Contains(mCurrentPage)) mCurrentPage = null;

@@ -10,7 +10,7 @@ namespace VeldeRen
   /// The document properties panel beside the main window: the properties of the zone template
   /// with their values and OCR zones, and the template's names. "Save" closes it with
   /// SaveProperties set, so the owner stores the values on the page; closing raises
-  /// OnProperiesFormClosing either way.
+  /// OnPropertiesFormClosing either way.
   /// </summary>
   public class frmProperties : Form
   {
@@ -29,7 +29,7 @@ namespace VeldeRen
 
     public event PropertyZoneEvent OnAddPropertyZone;
     public event PropertyZoneEvent OnDeletePropertyZone;
-    public event FormPropertiesEvent OnProperiesFormClosing;
+    public event FormPropertiesEvent OnPropertiesFormClosing;
 
     public frmProperties()
     {
@@ -159,10 +159,10 @@ namespace VeldeRen
     {
       base.OnFormClosing(e);
       // Raised once: Application.Exit sends closing again to a panel its owner already closed.
-      if (!e.Cancel && !mClosingRaised && OnProperiesFormClosing != null)
+      if (!e.Cancel && !mClosingRaised && OnPropertiesFormClosing != null)
       {
         mClosingRaised = true;
-        OnProperiesFormClosing(this);
+        OnPropertiesFormClosing(this);
       }
     }
 

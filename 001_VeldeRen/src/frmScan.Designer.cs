@@ -20,7 +20,7 @@ namespace VeldeRen
             base.Dispose(disposing);
         }
 
-        // InitializeComponent is in frmScan.6.cs.
+        // InitializeComponent is in frmScan.InitializeComponent.cs.
 
         private System.Windows.Forms.Panel panelGlobal;
         private System.Windows.Forms.Panel panelView;

@@ -22,15 +22,15 @@ namespace VeldeRen
 			}
 		}
 
-		public frmSources(TwainSession _twain)
-			: this(_twain, null)
+		public frmSources(TwainSession twain)
+			: this(twain, null)
 		{
 		}
 
-		public frmSources(TwainSession _twain, string preferredSourceName)
+		public frmSources(TwainSession twain, string preferredSourceName)
 		{
 			InitializeComponent();
-			mTwain = _twain;
+			mTwain = twain;
 			mPreferredSourceName = preferredSourceName;
 		}
 

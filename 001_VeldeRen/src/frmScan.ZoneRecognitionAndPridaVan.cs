@@ -290,7 +290,7 @@ namespace VeldeRen
                     page.OverlayLabel.BackColor = Color.DarkGreen;
                 }
             }
-            pageManager.ReloadThumnails();
+            pageManager.ReloadThumbnails();
         }
 
         private void btnSavePridaVanValue_Click(object sender, EventArgs e)

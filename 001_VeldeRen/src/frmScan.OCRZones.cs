@@ -188,7 +188,7 @@ namespace VeldeRen
 				}
 				// The zone is always read from the current page, even in separator mode, where the
 				// value is saved onto the next page.
-				GetOCZoneData(page, e);
+				GetOCRZoneData(page, e);
 
 				if (readFromSeparatorsOnly)
 					SaveOCRPropertyToPage(pageForZones, destination, e);
@@ -487,7 +487,7 @@ namespace VeldeRen
 			return oCRWords;
 		}
 
-		private void GetOCZoneData(eDocDefinitions.PageObject page, ZonalOCRElement elm)
+		private void GetOCRZoneData(eDocDefinitions.PageObject page, ZonalOCRElement elm)
 		{
 			Rectangle rect = new Rectangle(elm.OcrX, elm.OcrY, elm.OcrWidth, elm.OcrHeight);
 			List<OCRWord> olist = GetOCRZoneWords(page, rect);
@@ -507,7 +507,7 @@ namespace VeldeRen
 			}
 		}
 		
-		private AnchorData GetOCZoneData(OCRZoneControl zc)
+		private AnchorData GetOCRZoneData(OCRZoneControl zc)
 		{
 			AnchorData az = new AnchorData();
 
@@ -554,10 +554,10 @@ namespace VeldeRen
 			if (frmDocProperties == null || ! frmDocProperties.Visible) return;
 			OCRZoneControl zc = (sender as OCRZoneControl);
 			PropertyControl pc = frmDocProperties.GetPropertyByInternalName(zc.PropertyInternalName);
-			pc.OCRZoneData = GetOCZoneData(zc);
+			pc.OCRZoneData = GetOCRZoneData(zc);
 		}
 
-		private void frmDocProperties_OnProperiesFormClosing(object sender)
+		private void frmDocProperties_OnPropertiesFormClosing(object sender)
 		{
 			PropertyDestination dest = GetPropertyDestination();
 			// Properties are saved to the selected page only when the side window was closed with
@@ -667,7 +667,7 @@ namespace VeldeRen
 			frmDocProperties.Height = this.Height;
 			frmDocProperties.OnAddPropertyZone += frmDocProperties_OnAddPropertyZone;
 			frmDocProperties.OnDeletePropertyZone += frmDocProperties_OnDeletePropertyZone;
-			frmDocProperties.OnProperiesFormClosing += frmDocProperties_OnProperiesFormClosing;
+			frmDocProperties.OnPropertiesFormClosing += frmDocProperties_OnPropertiesFormClosing;
 			frmDocProperties.TrialVersion = (globalSettings.Product.LicenseType == LorlevoLicType.wltTrial);
 			frmDocProperties.WaitVisible = true;
 			frmDocProperties.Show();

@@ -31,19 +31,19 @@ namespace VeldeRen
             List<Rectangle> zones = new List<Rectangle>();
             zones.Add(rect);
             List<PageObject> pages = new List<PageObject>();
-            PageObject obj = pageManager.Pages[pageManager.SelectedPage];
-            obj.Barcode = "";
-            pages.Add(obj);
+            PageObject page = pageManager.Pages[pageManager.SelectedPage];
+            page.Barcode = "";
+            pages.Add(page);
             try
             {
                 // ReadBarcodes writes its result into the page's Barcode property, so it was
                 // cleared just before so a stale value from an earlier read cannot be shown as
                 // this zone's result.
                 pageManager.ReadBarcodes(pages, zones, "");
-                string barcode = obj.Barcode;
+                string barcode = page.Barcode;
                 // The value is taken and then cleared again so that testing one zone leaves no
                 // barcode behind on the page for later processing.
-                obj.Barcode = "";
+                page.Barcode = "";
                 if (!String.IsNullOrEmpty(barcode))
                     MessageBox.Show(
                         String.Format(lngBarcodeValue.Text, barcode),

@@ -129,6 +129,8 @@ namespace VeldeRen
             QuickScanSaveToSP();
         }
 
+        #endregion
+
         private void ribBtnTrialPro5_CheckedChanged(object sender, EventArgs e)
         {
             int i = 1;
@@ -159,7 +161,7 @@ namespace VeldeRen
         }
 
 
-        #region "Invoice,ticket code for source 2"
+        #region "Invoice,ticket code"
 
 
         void InsertInvoiceTicketPage(PageObject page, int iPosition)
@@ -440,7 +442,7 @@ namespace VeldeRen
                 }
             }
 
-            pageManager.ReloadThumnails();
+            pageManager.ReloadThumbnails();
             Application.DoEvents();
             // The non-short-circuit & evaluates both sides. Both are plain bool values here, so
             // the result is the same as with &&.
@@ -733,7 +735,7 @@ namespace VeldeRen
             }
 
 
-            pageManager.ReloadThumnails();
+            pageManager.ReloadThumbnails();
         }
 
         
@@ -1003,5 +1005,4 @@ namespace VeldeRen
             }
         }
     }
-    #endregion
 }
