@@ -46,7 +46,6 @@ namespace VeldeRen
             SPSResult result = new SPSResult();
             result.NoQuestions = true;
             if (SPData != null) result.ListID = SPData.ListId;
-            if (SPData != null) result.ListID = SPData.ListId;
             SPS.UploadToSharePoint(res, result, SPData.ServerURL, SPData.SiteURL, SPData.FolderURL, globalSettings.UseFormsAuthentication, false,
     CreateSharePointAuthenticationOptions(SPData.SiteURL));
 
