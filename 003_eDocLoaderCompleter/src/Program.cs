@@ -93,8 +93,8 @@ namespace eDocLoaderCompleter
                 int i = 0;
                 foreach (string strX in lstResult)
                 {
-                    string lowErCase = strX.ToLower();
-                    if (lowErCase.Contains("name") && lowErCase.Contains("microsoft.microsoftedge"))
+                    string lowerCase = strX.ToLower();
+                    if (lowerCase.Contains("name") && lowerCase.Contains("microsoft.microsoftedge"))
                     {
                         blnEdge = true;
                         break;
