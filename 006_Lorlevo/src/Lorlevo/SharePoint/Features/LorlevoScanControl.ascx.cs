@@ -179,8 +179,7 @@ namespace Lorlevo.SharePoint.Features
                     ssRootFolder = SPContext.Current.Web.Lists[new Guid(tbListId.Value)].RootFolder.Url;
                 else
                 {
-                    var mc = SPContext.Current.Web.GetFileOrFolderObject(ssRootFolder);
-                    var fo = (SPFolder) mc;
+                    var fo = (SPFolder) SPContext.Current.Web.GetFileOrFolderObject(ssRootFolder);
                     ssRootFolder = fo.Url;
                 }
 
