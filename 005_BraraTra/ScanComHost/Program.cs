@@ -40,7 +40,7 @@ namespace ScanComHost
             for (int i = 0; i < pars.Length; i++)
             {
                 if (i + 1 < args.Length)
-                    values[i] = Convert(args[i + 1], pars[i].ParameterType);
+                    values[i] = ConvertArgument(args[i + 1], pars[i].ParameterType);
                 else
                     values[i] = pars[i].HasDefaultValue ? pars[i].DefaultValue : null;
             }
@@ -77,7 +77,7 @@ namespace ScanComHost
             return 0;
         }
 
-        static object Convert(string arg, Type type)
+        static object ConvertArgument(string arg, Type type)
         {
             if (type.IsByRef)
                 return null;
