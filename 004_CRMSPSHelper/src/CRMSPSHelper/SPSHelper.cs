@@ -177,9 +177,8 @@ namespace CRMSPSHelper
                     context.ExecuteQuery();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string msg = ex.Message;
                 return false;
             }
             return true;
@@ -504,12 +503,6 @@ namespace CRMSPSHelper
             {
                 WriteToLog("TryAuthentication. Global Exception. Message: " + ex.Message);
             }
-            string s1 = "", s2 = "";
-            if (result != null)
-            {
-                s1 = result.Result.ToString();
-            }
-            if (result != null && result.ErrorMessage != null) s2 = result.ErrorMessage;
             return result;
         }
         #endregion
@@ -1541,10 +1534,8 @@ namespace CRMSPSHelper
                     if (item.Templates.Count == 0) lstZoneOCR.Remove(item);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string msg = e.Message;
-                msg = "";
             }
         }
 
