@@ -200,12 +200,12 @@ namespace CRMSPSHelper
                         return true;
                     }
                 }
-                CookieCollection CollAuthCookieContainer = ClaimClientContext.GetAuthenticatedCookies(siteURL, 400, 300);
+                CookieCollection authCookies = ClaimClientContext.GetAuthenticatedCookies(siteURL, 400, 300);
                 // A null collection means no cookies came back from the interactive sign-in, and
                 // the method stops here.
-                if (CollAuthCookieContainer == null) return false;
+                if (authCookies == null) return false;
                 authData.Cookies = new CookieContainer();
-                foreach (Cookie cookie in CollAuthCookieContainer)
+                foreach (Cookie cookie in authCookies)
                 {
                     authData.Cookies.Add(cookie);
                 }
@@ -760,24 +760,24 @@ namespace CRMSPSHelper
                     // The file must be loaded on its own first, so that ListItemAllFields and
                     // ParentList can then be requested in the same batch that follows.
                     clientContext.ExecuteQuery();
-                    ListItem item1 = oFile.ListItemAllFields;
-                    clientContext.Load(item1);
-                    List itemList = item1.ParentList;
+                    ListItem listItem = oFile.ListItemAllFields;
+                    clientContext.Load(listItem);
+                    List itemList = listItem.ParentList;
                     clientContext.Load(itemList,
                         lst => lst.Id,
                         lst => lst.DefaultEditFormUrl);
-                    var itemFolder = item1.Folder;
+                    var itemFolder = listItem.Folder;
                     clientContext.Load(itemFolder);
                     //Get library field collection
-                    var fieldCollectionL = itemList.Fields;
-                    clientContext.Load(fieldCollectionL);
+                    var libraryFields = itemList.Fields;
+                    clientContext.Load(libraryFields);
                    
                     //Get site info
                     Site site = clientContext.Site;
                     clientContext.Load(site);
                     clientContext.ExecuteQuery();
                     //Out result into resInfo
-                    resInfo.ItemID = item1.Id.ToString();
+                    resInfo.ItemID = listItem.Id.ToString();
                     resInfo.FileCheckedOut = oFile.CheckOutType != CheckOutType.None;
                     resInfo.RootSiteURL = site.Url;
                     resInfo.ListID = itemList.Id.ToString();
@@ -808,7 +808,7 @@ namespace CRMSPSHelper
                                 prop.Value = Uri.UnescapeDataString(prop.Value);
                             string propName = prop.Name;
                             bool fieldFound = false;
-                            foreach (Field field in fieldCollectionL)
+                            foreach (Field field in libraryFields)
                             {
                                 try
                                 {
@@ -847,7 +847,7 @@ namespace CRMSPSHelper
                                             FieldUrlValue fieldUrlValue = new FieldUrlValue();
                                             fieldUrlValue.Description = prop.URLDescription;
                                             fieldUrlValue.Url = prop.Value;
-                                            item1[propName] = fieldUrlValue;
+                                            listItem[propName] = fieldUrlValue;
                                             break;
                                         }
                                     case PropertyType.ptLookup:
@@ -857,7 +857,7 @@ namespace CRMSPSHelper
                                             // item. Non-numeric text throws and is handled by the
                                             // catch below.
                                             fieldLookupValue.LookupId = int.Parse(prop.Value);
-                                            item1[propName] = fieldLookupValue;
+                                            listItem[propName] = fieldLookupValue;
                                             break;
                                         }
                                     case PropertyType.ptBool:
@@ -865,14 +865,14 @@ namespace CRMSPSHelper
                                             // Only "1" means yes. Any other text, including
                                             // "true", stores false.
                                             if (prop.Value == "1")
-                                                item1[propName] = true;
+                                                listItem[propName] = true;
                                             else
-                                                item1[propName] = false;
+                                                listItem[propName] = false;
                                             break;
                                         }
                                     default:
                                         {
-                                            item1[propName] = prop.Value;
+                                            listItem[propName] = prop.Value;
                                             break;
                                         }
                                 }
@@ -893,7 +893,7 @@ namespace CRMSPSHelper
                             {
                                 // SystemUpdate saves the fields without creating a new version or
                                 // changing Modified and Editor.
-                                item1.SystemUpdate();
+                                listItem.SystemUpdate();
                                 clientContext.ExecuteQuery();
                             }
                             catch (Exception exp)
@@ -1176,14 +1176,14 @@ namespace CRMSPSHelper
                     List lib = clientContext.Web.Lists.GetById(listID);
                     clientContext.Load(lib.Fields);
                     clientContext.ExecuteQuery();
-                    foreach (var fld1 in lib.Fields)
+                    foreach (var field in lib.Fields)
                     {
                         // Title, Modified, Created and internal fields whose names start with an
                         // underscore are excluded.
-                        if ((!fld1.Hidden) && (fld1.InternalName != "Title") && (fld1.InternalName != "Modified") && (fld1.InternalName != "Created")
-                            && !fld1.InternalName.StartsWith("_"))
+                        if ((!field.Hidden) && (field.InternalName != "Title") && (field.InternalName != "Modified") && (field.InternalName != "Created")
+                            && !field.InternalName.StartsWith("_"))
                         {
-                            switch (fld1.FieldTypeKind)
+                            switch (field.FieldTypeKind)
                             {
                                 case FieldType.Text:
                                 case FieldType.DateTime:
@@ -1194,13 +1194,13 @@ namespace CRMSPSHelper
                                         XmlNode nodeF = doc.CreateElement("FIELD");
                                         root.AppendChild(nodeF);
                                         XmlNode nodeN = doc.CreateElement("TITLE");
-                                        nodeN.InnerText = fld1.Title;
+                                        nodeN.InnerText = field.Title;
                                         nodeF.AppendChild(nodeN);
                                         nodeN = doc.CreateElement("INNERNAME");
-                                        nodeN.InnerText = fld1.InternalName;
+                                        nodeN.InnerText = field.InternalName;
                                         nodeF.AppendChild(nodeN);
                                         nodeN = doc.CreateElement("TYPE");
-                                        switch (fld1.FieldTypeKind)
+                                        switch (field.FieldTypeKind)
                                         {
                                             case FieldType.DateTime:
                                                 nodeN.InnerText = "DATE";
@@ -1582,7 +1582,7 @@ namespace CRMSPSHelper
                 if ((allowedExtensions != null) && (!allowedExtensions.Contains(Path.GetExtension(title).ToLower()))) return res;
                 File file = listItem.File;
                 clientContext.Load(file);
-                ClientResult<Stream> stream2 = file.OpenBinaryStream();
+                ClientResult<Stream> stream = file.OpenBinaryStream();
                 try
                 {
                     clientContext.ExecuteQuery();
@@ -1597,18 +1597,18 @@ namespace CRMSPSHelper
                 string[] frdpath = list.RootFolder.ServerRelativeUrl.Split(new char[] { '/' });
                 res.FolderURL = frdpath[frdpath.Length - 1];
                 string frurl = file.ServerRelativeUrl.Substring(list.RootFolder.ServerRelativeUrl.Length);
-                int idxx = frurl.LastIndexOf(@"/");
-                frurl = frurl.Substring(0, idxx);
+                int idx = frurl.LastIndexOf(@"/");
+                frurl = frurl.Substring(0, idx);
                 res.FolderURL = res.FolderURL + frurl;
                 resFile = Path.Combine(destinationPath, title);
                 using (var fileStream = new FileStream(resFile, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     // A single Read is assumed to return the whole stream. Length is only known
                     // because the stream was fetched by ExecuteQuery.
-                    byte[] buffer = new byte[stream2.Value.Length];
-                    stream2.Value.Read(buffer, 0, (int)stream2.Value.Length);
+                    byte[] buffer = new byte[stream.Value.Length];
+                    stream.Value.Read(buffer, 0, (int)stream.Value.Length);
                     fileStream.Write(buffer, 0, buffer.Length);
-                    stream2.Value.Close();
+                    stream.Value.Close();
                     fileStream.Flush();
                 }
             }
