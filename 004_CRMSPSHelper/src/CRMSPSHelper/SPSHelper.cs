@@ -1075,7 +1075,7 @@ namespace CRMSPSHelper
                 clientContext.Load(web);
                 // Base template 101 is the document library template, so only document libraries
                 // are listed.
-                var libs = clientContext.LoadQuery(web.Lists.Where(l => l.BaseTemplate == 101));
+                var libs = clientContext.LoadQuery(web.Lists.Where(l => l.BaseTemplate == (int)ListTemplateType.DocumentLibrary));
                 clientContext.ExecuteQuery();
                 //Get document libraries list
                 string relatedSiteURL = web.ServerRelativeUrl;
