@@ -42,14 +42,13 @@ namespace CRMSPSHelper
         /// </summary>
         public string GetSharePointFriendlyName(string original, int currentPathLength)
         {
-            int maxFolderLength = MAXFILELENGTH;
             string result = extraSpacesRegex.Replace(invalidRulesRegex.Replace(invalidCharsRegex.Replace(original, string.Empty).Trim(), "."), " ");
 
             // With a path of 200 characters, 200 + 123 > 259, so 59 characters are left. With a
             // path of 100, the full 123 is allowed.
-            int maxLenthAvaliable = currentPathLength + maxFolderLength > MAXURLLENGTH
+            int maxLenthAvaliable = currentPathLength + MAXFILELENGTH > MAXURLLENGTH
                                     ? MAXURLLENGTH - currentPathLength
-                                    : maxFolderLength;
+                                    : MAXFILELENGTH;
 
             if (maxLenthAvaliable <= 0)
             {
