@@ -577,7 +577,7 @@ namespace VeldeRen
 
         private void DisposeThumbnail(PageThumbnail pt)
         {
-            if (pt.Thumnail != null) pt.Thumnail.Dispose();
+            if (pt.Thumbnail != null) pt.Thumbnail.Dispose();
             pt.Dispose();
         }
 

@@ -91,7 +91,7 @@ namespace VeldeRen
             OverlayLabelRefresh();
         }
 
-        public Image Thumnail
+        public Image Thumbnail
         {
             get 
             {
