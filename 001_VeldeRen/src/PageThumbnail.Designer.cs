@@ -134,7 +134,7 @@ namespace VeldeRen
             this.pict.BackColor = System.Drawing.SystemColors.Control;
             this.pict.Name = "pict";
             this.pict.TabStop = false;
-            this.pict.Click += new System.EventHandler(this.btnImage_Click);
+            this.pict.Click += new System.EventHandler(this.pict_Click);
             // 
             // lblInfo
             // 

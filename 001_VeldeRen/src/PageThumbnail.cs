@@ -200,7 +200,7 @@ namespace VeldeRen
         #endregion
 
         #region Control events
-        private void btnImage_Click(object sender, System.EventArgs e)
+        private void pict_Click(object sender, System.EventArgs e)
         {
             if (ImageClick != null)
                 ImageClick(this, e);
