@@ -185,12 +185,12 @@ namespace VeldeRen
             if (originalWidth > originalHeight)
             {
                 //Sets width of image to panel width and calculates scale to shrink height
-                percentage = (double)pict.ClientRectangle.Width / (double)originalWidth;
+                percentage = (double)pict.ClientRectangle.Width / originalWidth;
             }
             else
             {
                 // Sets height of image to height of panel and calculates scale to shrink width
-                percentage = (double)pict.ClientRectangle.Height / (double)originalHeight;
+                percentage = (double)pict.ClientRectangle.Height / originalHeight;
             }
 
             return new Size((int)(originalWidth * percentage), 
