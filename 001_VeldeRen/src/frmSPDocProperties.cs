@@ -21,28 +21,21 @@ namespace VeldeRen
 
         public frmSPDocProperties(eDocDefinitions.SPSResult spdata,  CRMSPSHelper.SPSHelper hlp)
         {
-            int step = 0;
             InitializeComponent();
             mRestoreTimer = new System.Windows.Forms.Timer();
             mRestoreTimer.Interval = 100;
             mRestoreTimer.Tick += mRestoreTimer_Tick;
             try
             {
-                step = 1;
                 String str = spdata.DefaultEditURL;
-                step = 2;
                 mOriginalURL = new System.Uri(str);
-                step = 3;
                 int pos = mOriginalURL.LocalPath.ToLower().IndexOf("/forms");
-                step = 4;
                 if (pos < 0)
                 {
-                    step = 5;
                     System.Windows.Forms.MessageBox.Show("Please send screenshot to support@lorlevo.com. URL: " + str);
                 }
                 else
                 {
-                    step = 6;
                     // This is the lowercased library root, e.g. "/Sites/A/Docs/Forms/Edit.aspx"
                     // gives "/sites/a/docs". The check in NavigationStarting compares it against a
                     // lowercased path.
